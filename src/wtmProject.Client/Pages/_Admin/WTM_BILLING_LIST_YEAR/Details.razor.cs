@@ -1,0 +1,27 @@
+using Microsoft.AspNetCore.Components;
+using WalkingTec.Mvvm.Core;
+using WtmBlazorUtils;
+using wtmProject.ViewModel;
+using wtmProject.ViewModel._Admin.WTM_BILLING_LIST_YEARVMs;
+using BootstrapBlazor.Components;
+
+namespace wtmProject.Shared.Pages._Admin.WTM_BILLING_LIST_YEAR
+{
+    [Route("/_Admin/WTM_BILLING_LIST_YEAR/Details/{id}")]
+    public partial class Details : BasePage
+    {
+        private WTM_BILLING_LIST_YEARVM Model = new WTM_BILLING_LIST_YEARVM();
+        private ValidateForm vform { get; set; }
+        [Parameter]
+        public string id { get; set; }
+        protected override async Task OnInitializedAsync()
+        {
+            var vm = await WtmBlazor.Api.CallAPI<WTM_BILLING_LIST_YEARVM>($"/api/WTM_BILLING_LIST_YEAR/{id}");
+            Model = vm.Data;
+        }
+        public void OnClose()
+        {
+            CloseDialog(DialogResult.Cancel);
+        }
+    }
+}
