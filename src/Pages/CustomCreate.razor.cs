@@ -46,7 +46,7 @@ namespace wtmProject.Shared.Pages
         }
         public void OnClose()
         {
-            this.CloseDialog(DialogResult.Cancel);
+            this.CloseDialog(DialogResult.Close);
         }
     }
 }

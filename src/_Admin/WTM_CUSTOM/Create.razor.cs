@@ -183,7 +183,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CUSTOM
 		}
 		public void OnClose()
 		{
-			this.CloseDialog(DialogResult.Cancel);
+			this.CloseDialog(DialogResult.Close);
 		}
 		List<SelectedItem> AllWTM_AREAs = new List<SelectedItem>();
 		IEnumerable<WTM_CUSTOM_PERSON> CustomPersonList { get; set; } = new List<WTM_CUSTOM_PERSON>();

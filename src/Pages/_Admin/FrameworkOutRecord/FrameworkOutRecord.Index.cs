@@ -163,7 +163,7 @@ namespace wtmProject.Shared.Pages._Admin.FrameworkOutRecord
                 }
                 if (IsAccessable("/api/_FrameworkOutRecord/BatchDelete"))
                 {
-                    toolbar.OpenComponent<TableToolbarPopconfirmButton<FrameworkOutRecord_View>>(106);
+                    toolbar.OpenComponent<TableToolbarPopConfirmButton<FrameworkOutRecord_View>>(106);
                     toolbar.AddAttribute(107, "Color", Color.Primary);
                     toolbar.AddAttribute(108, "Icon", "fa fa-fw fa-trash");
                     toolbar.AddAttribute(109, "Text", WtmBlazor.Localizer["Sys.BatchDelete"].Value);

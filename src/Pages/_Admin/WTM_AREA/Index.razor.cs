@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 using WalkingTec.Mvvm.Core;
 using WalkingTec.Mvvm.Core.Extensions;
 using wtmProject.ViewModel._Admin.WTM_AREAVMs;
-using WtmBlazorUtils = WalkingTec.Mvvm.Blazor;
+using WtmBlazorUtils;
 namespace wtmProject.Shared.Pages._Admin.WTM_AREA
 {
 
@@ -76,7 +76,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_AREA
                 }
                 if (IsAccessable("/api/WTM_AREA/BatchDelete"))
                 {
-                    toolbar.OpenComponent<TableToolbarPopconfirmButton<WTM_AREA_View>>(52);
+                    toolbar.OpenComponent<TableToolbarPopConfirmButton<WTM_AREA_View>>(52);
                     toolbar.AddAttribute(53, "Color", Color.Primary);
                     toolbar.AddAttribute(54, "Icon", "fa fa-fw fa-trash");
                     toolbar.AddAttribute(55, "Text", (string)WtmBlazor.Localizer["Sys.BatchDelete"]);

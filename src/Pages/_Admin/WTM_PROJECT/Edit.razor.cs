@@ -13,7 +13,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_PROJECT
 
         [Parameter]
         public string? id { get; set; }
-        private WTM_PROJECTVM? Model;
+        private WTM_PROJECTVM? Model = new();
         protected override async Task OnInitializedAsync()
         {
             var res = await WtmBlazor.Api.CallAPI<WTM_PROJECTVM>("/api/WTM_PROJECT/" + id);

@@ -5,7 +5,7 @@ using Microsoft.AspNetCore.Components.Web;
 using System;
 using WalkingTec.Mvvm.Core;
 using WalkingTec.Mvvm.Core.Extensions;
-using WtmBlazorUtils = WalkingTec.Mvvm.Blazor;
+using WtmBlazorUtils;
 
 namespace wtmProject.Shared.Pages._Admin.WorkFlow
 {

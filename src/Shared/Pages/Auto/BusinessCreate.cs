@@ -160,7 +160,7 @@ namespace wtmProject.Shared.Pages
 
         public void OnClose()
         {
-            CloseDialog(DialogResult.Cancel);
+            CloseDialog(DialogResult.Close);
         }
 
         public bool IsDisabled1() //需求

@@ -20,7 +20,7 @@ namespace wtmProject.Shared.Pages;
 
 public class CustomReport : BasePage
 {
-    private WTM_CUSTOM_Temp Model;
+    private WTM_CUSTOM_Temp Model = new();
     private WTM_CUSTOMSearcher SearchModel = new WTM_CUSTOMSearcher();
    
     [Parameter]
@@ -474,7 +474,7 @@ public class CustomReport : BasePage
   
     public void OnClose()
     {
-        CloseDialog(DialogResult.Cancel);
+        CloseDialog(DialogResult.Close);
     }
     private async Task OnDetailsClick(WTM_BUSINESS_View item)
     {

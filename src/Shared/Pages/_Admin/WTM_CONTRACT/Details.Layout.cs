@@ -20,7 +20,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
             {
                 form.OpenComponent<Row>(3);
                 form.AddAttribute(4, "ItemsPerRow", ItemsPerRow.Three);
-                form.AddAttribute(5, "RowType", RowType.Default);
+                form.AddAttribute(5, "RowType", RowType.Normal);
                 form.AddAttribute(6, "ChildContent", (RenderFragment)BuildFields);
                 form.CloseComponent();
                 form.OpenElement(7, "div");

@@ -28,7 +28,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CUSTOM
         #endregion
 
         #region UI
-        private WTM_CUSTOMVM? Model;
+        private WTM_CUSTOMVM? Model = new();
         [Parameter] public string id { get; set; }
         private IEnumerable<WTM_CUSTOM_PERSON>? list { get; set; }
         protected override async Task OnInitializedAsync()

@@ -23,7 +23,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CUSTOM
         [Parameter]
         public string id { get; set; }
         wtmProject.ViewModel._Admin.WTM_CUSTOMVMs.WTM_CUSTOMSearcher SearchModel = new wtmProject.ViewModel._Admin.WTM_CUSTOMVMs.WTM_CUSTOMSearcher();
-        private wtmProject.ViewModel._Admin.WTM_CUSTOMVMs.WTM_CUSTOM_Temp Model;
+        private wtmProject.ViewModel._Admin.WTM_CUSTOMVMs.WTM_CUSTOM_Temp Model = new();
         private ValidateForm vform { get; set; }
         private IEnumerable<wtmProject.Model.WTM_CUSTOM_PERSON> CustomPersons { get; set; }
         private IEnumerable<wtmProject.ViewModel._Admin.WTM_VISIT_PLANVMs.WTM_VISIT_PLAN_View> VisitRecords { get; set; }

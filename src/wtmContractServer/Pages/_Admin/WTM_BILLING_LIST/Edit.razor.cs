@@ -5,8 +5,6 @@ using WtmBlazorUtils;
 using wtmProject.Model;
 using wtmProject.ViewModel._Admin.WTM_BILLING_LISTVMs;
 using WalkingTec.Mvvm.Core;
-using wtmProject.ViewModel._Admin.Enum;
-using wtmProject.Shared.Helpers;
 using wtmProject.ViewModel._Admin.WTM_CONTRACTVMs;
 using Thread = System.Threading.Thread;
 
@@ -85,7 +83,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BILLING_LIST
         /// </summary>
         public void OnClose()
         {
-            CloseDialog(DialogResult.Cancel);
+            CloseDialog(DialogResult.Close);
 
         }
 

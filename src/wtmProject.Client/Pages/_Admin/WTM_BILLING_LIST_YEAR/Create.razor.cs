@@ -23,7 +23,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BILLING_LIST_YEAR
         }
         public void OnClose()
         {
-            CloseDialog(DialogResult.Cancel);
+            CloseDialog(DialogResult.Close);
         }
     }
 }

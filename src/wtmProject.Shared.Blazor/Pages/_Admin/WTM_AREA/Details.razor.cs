@@ -2,12 +2,10 @@ using BootstrapBlazor.Components;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using System.Net.Http.Json;
-using static WalkingTec.Mvvm.Core.AuthorizeAttribute;
 using wtmProject.ViewModel._Admin.WTM_AREAVMs;
 using wtmProject.Shared.Pages._Admin.WTM_AREA;
 using WalkingTec.Mvvm.Core;
 using wtmProject.Model;
-using WtmBlazor.ViewModel.Shared;
 using WtmBlazorUtils;
 using System;
 using System.Linq.Expressions;
@@ -28,7 +26,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_AREA
         public string id { get; set; }
 
 
-        private WTM_AREAVM Model;
+        private WTM_AREAVM Model = new();
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {

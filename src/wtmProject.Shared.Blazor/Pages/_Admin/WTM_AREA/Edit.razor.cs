@@ -1,11 +1,9 @@
 using BootstrapBlazor.Components;
 using Microsoft.AspNetCore.Components;
 using System.Net.Http.Json;
-using static WalkingTec.Mvvm.Core.AuthorizeAttribute;
 using WalkingTec.Mvvm.Core;
 using WalkingTec.Mvvm.Core.Extensions;
 using WtmBlazorUtils;
-using WtmBlazor.ViewModel.Shared;
 using wtmProject.Model;
 using wtmProject.Shared.Pages._Admin.WTM_AREA;
 using wtmProject.ViewModel._Admin.WTM_AREAVMs;
@@ -30,7 +28,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_AREA
         public string id { get; set; }
 
 
-        private WTM_AREAVM Model;
+        private WTM_AREAVM Model = new();
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {

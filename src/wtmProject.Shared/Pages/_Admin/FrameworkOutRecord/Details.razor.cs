@@ -15,7 +15,7 @@ namespace wtmProject.Shared.Pages._Admin.FrameworkOutRecord
     [Route("/_Admin/FrameworkOutRecord/Details/{id}")]
     public class Details : BasePage
     {
-        private FrameworkOutRecordVM Model;
+        private FrameworkOutRecordVM Model = new();
 
         private ValidateForm vform { get; set; }
 

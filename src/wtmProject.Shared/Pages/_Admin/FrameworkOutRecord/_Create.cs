@@ -138,7 +138,7 @@ namespace wtmProject.Shared.Pages._Admin.FrameworkOutRecord
 
         public void OnClose()
         {
-            CloseDialog(DialogResult.Cancel);
+            CloseDialog(DialogResult.Close);
         }
     }
 }

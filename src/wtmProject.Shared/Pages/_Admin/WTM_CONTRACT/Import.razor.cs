@@ -59,7 +59,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
 
         public void OnClose()
         {
-            this.CloseDialog(DialogResult.Cancel);
+            this.CloseDialog(DialogResult.Close);
         }
 
     }

@@ -17,14 +17,11 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT_IMPORT_TEMP
     using Microsoft.AspNetCore.Components.Web;
     using Microsoft.Extensions.Localization;
     using Microsoft.JSInterop;
-    using wtmProject.ViewModel.WtmBlazorVMs;
     using WalkingTec.Mvvm.Core.Extensions;
     using WalkingTec.Mvvm.Core;
     using WtmBlazorUtils;
-    using WebHelper;
     using Microsoft.AspNetCore.Components.Rendering;
     using Microsoft.Extensions.Primitives;
-    using Const = wtmProject.ViewModel.WtmBlazorVMs.Const;
     using wtmProject.Model;
     using wtmProject.ViewModel._Admin.WTM_CONTRACT_IMPORT_TEMPVMs;
 
@@ -172,7 +169,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT_IMPORT_TEMP
 
         public void OnClose()
         {
-            CloseDialog(DialogResult.Cancel);
+            CloseDialog(DialogResult.Close);
         }
     }
 }

@@ -109,10 +109,10 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CUSTOM
 
         private System.Collections.Generic.List<BootstrapBlazor.Components.SelectedItem> AllWTM_AREAs = new System.Collections.Generic.List<BootstrapBlazor.Components.SelectedItem>();
         private System.Collections.Generic.List<BootstrapBlazor.Components.SelectedItem> AllWTM_CUSTOMs = new System.Collections.Generic.List<BootstrapBlazor.Components.SelectedItem>();
-        private wtmProject.ViewModel._Admin.WTM_CUSTOMVMs.WTM_CUSTOMVM Model;
+        private wtmProject.ViewModel._Admin.WTM_CUSTOMVMs.WTM_CUSTOMVM Model = new();
         public void OnClose()
         {
-            CloseDialog(BootstrapBlazor.Components.DialogResult.Cancel);
+            CloseDialog(BootstrapBlazor.Components.DialogResult.Close);
         }
         private BootstrapBlazor.Components.ValidateForm vform { get; set; }
                 private System.Collections.Generic.IEnumerable<wtmProject.Model.WTM_CUSTOM_PERSON> list { get; set; }

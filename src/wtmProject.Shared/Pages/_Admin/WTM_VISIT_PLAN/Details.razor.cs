@@ -17,7 +17,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
     [Route("/_Admin/WTM_VISIT_PLAN/Details/{id}")]
     public partial class Details : BasePage
     {
-        private WTM_VISIT_PLANVM Model;
+        private WTM_VISIT_PLANVM Model = new();
 
         private ValidateForm vform { get; set; }
 

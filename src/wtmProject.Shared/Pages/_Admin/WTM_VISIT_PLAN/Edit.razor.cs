@@ -16,7 +16,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
     {
         private 
             wtmProject.ViewModel._Admin.WTM_VISIT_PLANVMs.WTM_VISIT_PLANVM
-             Model;
+             Model = new();
 
         private ValidateForm? vform { get; set; }
 
@@ -110,7 +110,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
 
         public void OnClose()
         {
-            CloseDialog(BootstrapBlazor.Components.DialogResult.Cancel);
+            CloseDialog(BootstrapBlazor.Components.DialogResult.Close);
         }
     }
 }

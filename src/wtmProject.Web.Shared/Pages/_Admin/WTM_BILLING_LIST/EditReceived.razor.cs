@@ -23,7 +23,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BILLING_LIST
     [Route("/_Admin/WTM_BILLING_LIST/EditReceived/{id}")]
     public class EditReceived : BasePage
     {
-        private WTM_BILLING_LISTVM Model;
+        private WTM_BILLING_LISTVM Model = new();
 
         private ValidateForm vform { get; set; }
 
@@ -41,7 +41,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BILLING_LIST
                 {
                     __builder3.OpenComponent<BootstrapBlazor.Components.Select<System.Nullable<System.Guid>>>(8);
                     __builder3.AddAttribute(9, "Items", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Collections.Generic.IEnumerable<BootstrapBlazor.Components.SelectedItem>>(AllWTM_CUSTOMs));
-                    __builder3.AddAttribute(10, "IsPortal", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(true));
+                    __builder3.AddAttribute(10, "IsPopover", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(true));
                     __builder3.AddAttribute(11, "PlaceHolder", (string)WtmBlazor.Localizer["Sys.PleaseSelect"]);
                     __builder3.AddAttribute(12, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Nullable<System.Guid>>(this.Model.Entity.CustomId));
                     __builder3.AddAttribute(13, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<System.Nullable<System.Guid>>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Nullable<System.Guid>>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<System.Nullable<System.Guid>>((object)this, __value => this.Model.Entity.CustomId = __value, this.Model.Entity.CustomId))));
@@ -50,7 +50,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BILLING_LIST
                     __builder3.AddMarkupContent(15, "\r\n        ");
                     __builder3.OpenComponent<BootstrapBlazor.Components.Select<System.Nullable<System.Guid>>>(16);
                     __builder3.AddAttribute(17, "Items", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Collections.Generic.IEnumerable<BootstrapBlazor.Components.SelectedItem>>(AllWTM_CONTRACTs));
-                    __builder3.AddAttribute(18, "IsPortal", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(true));
+                    __builder3.AddAttribute(18, "IsPopover", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(true));
                     __builder3.AddAttribute(19, "PlaceHolder", (string)WtmBlazor.Localizer["Sys.PleaseSelect"]);
                     __builder3.AddAttribute(20, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Nullable<System.Guid>>(this.Model.Entity.ContractId));
                     __builder3.AddAttribute(21, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<System.Nullable<System.Guid>>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Nullable<System.Guid>>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<System.Nullable<System.Guid>>((object)this, __value => this.Model.Entity.ContractId = __value, this.Model.Entity.ContractId))));
@@ -162,7 +162,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BILLING_LIST
 
         public void OnClose()
         {
-            CloseDialog(DialogResult.Cancel);
+            CloseDialog(DialogResult.Close);
         }
 
         #region List<SeletedItem>

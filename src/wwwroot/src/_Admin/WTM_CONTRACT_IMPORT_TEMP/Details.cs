@@ -23,7 +23,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT_IMPORT_TEMP
         /// <summary>
         /// get set model
         /// </summary>
-        private WTM_CONTRACT_IMPORT_TEMPVM Model = null!;
+        private WTM_CONTRACT_IMPORT_TEMPVM Model = new();
 
         // 路由参数
         [Microsoft.AspNetCore.Components.Parameter]
@@ -122,7 +122,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT_IMPORT_TEMP
         /// </summary>
         public void OnClose()
         {
-            CloseDialog(BootstrapBlazor.Components.DialogResult.Cancel);
+            CloseDialog(BootstrapBlazor.Components.DialogResult.Close);
         }
     }
 }

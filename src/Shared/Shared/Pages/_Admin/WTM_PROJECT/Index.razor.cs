@@ -94,7 +94,7 @@ public class Index : BasePage
             }
             if (IsAccessable("/api/WTM_PROJECT/BatchDelete"))
             {
-                toolbar.OpenComponent<TableToolbarPopconfirmButton<WTM_PROJECT_View>>(48);
+                toolbar.OpenComponent<TableToolbarPopConfirmButton<WTM_PROJECT_View>>(48);
                 toolbar.AddAttribute(49, "Color", Color.Primary);
                 toolbar.AddAttribute(50, "Icon", "fa fa-fw fa-trash");
                 toolbar.AddAttribute(51, "Text", (string)WtmBlazor.Localizer["Sys.BatchDelete"]);

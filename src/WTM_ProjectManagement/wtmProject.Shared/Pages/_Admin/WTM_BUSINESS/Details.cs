@@ -22,7 +22,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BUSINESS
     [Route("/_Admin/WTM_BUSINESS/Details/{id}")]
     public partial class Details : BasePage
     {
-        private wtmProject.ViewModel._Admin.WTM_BUSINESSVMs.WTM_BUSINESSVM Model = null!;
+        private wtmProject.ViewModel._Admin.WTM_BUSINESSVMs.WTM_BUSINESSVM Model = new();
         private ValidateForm vform { get; set; } = null!;
 
         [Parameter]
@@ -52,7 +52,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BUSINESS
         public void OnClose()
         {
             // 关闭对话框
-            CloseDialog(DialogResult.Cancel);
+            CloseDialog(DialogResult.Close);
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder __builder)

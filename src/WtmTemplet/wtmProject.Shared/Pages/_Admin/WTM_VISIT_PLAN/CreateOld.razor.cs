@@ -5,10 +5,7 @@ using Microsoft.AspNetCore.Components;
 using WalkingTec.Mvvm.Core;
 using wtmProject.Model;
 using BootstrapBlazor.Components;
-using BootstrapBlazor.Chart;
-using WtmBlazorUtils.Extensions.ExportExtension;
 using WalkingTec.Mvvm.Core.Extensions;
-using WtmBlazorUtils.ChartUtils;
 using WtmBlazorUtils;
 using wtmProject.ViewModel._Admin.WTM_VISIT_PLANVMs;
 
@@ -75,7 +72,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
 
         public void OnClose()
         {
-            CloseDialog(DialogResult.Cancel);
+            CloseDialog(DialogResult.Close);
         }
     }
 }

@@ -150,7 +150,7 @@ public class Edit : BasePage
     //关闭弹窗
     public void OnClose()
     {
-        this.CloseDialog(DialogResult.Cancel);
+        this.CloseDialog(DialogResult.Close);
 
     }
 

@@ -13,7 +13,7 @@ namespace wtmProject.Shared.Pages._Admin.FrameworkCustom
         [Parameter]
         public string id { get; set; }
 
-        private FrameworkCustomVM Model;
+        private FrameworkCustomVM Model = new();
         private ValidateForm? vform { get; set; }
 
         protected override async Task OnInitializedAsync()

@@ -10,7 +10,7 @@ namespace wtmProject.Shared.Pages._Admin.FrameworkCustom
     [Route("/_Admin/FrameworkCustom/Edit/{id}")]
     public partial class Edit : BasePage
     {
-		private FrameworkCustomVM Model;
+		private FrameworkCustomVM Model = new();
         private ValidateForm? vform { get; set; }
 
 		[Parameter]

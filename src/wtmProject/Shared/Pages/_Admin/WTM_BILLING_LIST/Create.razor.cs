@@ -58,7 +58,7 @@ public class Create : BasePage
 
     public void OnClose()
     {
-        CloseDialog(DialogResult.Cancel);
+        CloseDialog(DialogResult.Close);
     }
     #endregion
 

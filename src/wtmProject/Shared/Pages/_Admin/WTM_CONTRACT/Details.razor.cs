@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using WalkingTec.Mvvm.Core;
 using WalkingTec.Mvvm.Core.Extensions;
 using wtmProject.Model;
-using wtmProject.Shared.Controls;
 using wtmProject.ViewModel._Admin.WTM_CONTRACTVMs;
 using WtmBlazorUtils;
 using BootstrapBlazor.Components;
@@ -16,7 +15,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
     [Route("/_Admin/WTM_CONTRACT/Details/{id}")]
     public partial class Details : BasePage
     {
-        private WTM_CONTRACTVM Model;
+        private WTM_CONTRACTVM Model = new();
         
 		private List<SelectedItem> AllWTM_CUSTOMs = new List<SelectedItem>();
 		private List<SelectedItem> AllWTM_CUSTOM_PERSONs = new List<SelectedItem>();
@@ -42,7 +41,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
         
         public void OnClose()
         {
-            CloseDialog(DialogResult.Cancel);
+            CloseDialog(DialogResult.Close);
         }
 
 

@@ -94,7 +94,7 @@ namespace wtmProject.Shared.Pages._Admin.FrameworkCustom
                 }
                 if (IsAccessable("/api/FrameworkCustom/BatchDelete"))
                 {
-                    toolbarBuilder.OpenComponent<TableToolbarPopconfirmButton<FrameworkCustom_View>>(52);
+                    toolbarBuilder.OpenComponent<TableToolbarPopConfirmButton<FrameworkCustom_View>>(52);
                     toolbarBuilder.AddAttribute(53, "Color", Color.Primary);
                     toolbarBuilder.AddAttribute(54, "Icon", "fa fa-fw fa-trash");
                     toolbarBuilder.AddAttribute(55, "Text", (string)WtmBlazor.Localizer["Sys.BatchDelete"]);

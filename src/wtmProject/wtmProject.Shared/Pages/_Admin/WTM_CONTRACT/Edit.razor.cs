@@ -38,7 +38,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
             {
                 form.OpenComponent<Row>(4);
                 form.AddAttribute(5, "ItemsPerRow", ItemsPerRow.Three);
-                form.AddAttribute(6, "RowType", RowType.Inherit);
+                form.AddAttribute(6, "RowType", RowType.Normal);
                 form.AddAttribute(7, "ChildContent", (RenderFragment)(row =>
                 {
                     row.OpenComponent<BootstrapInput<string>>(8);
@@ -197,7 +197,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
 
         public void OnClose()
         {
-            CloseDialog(DialogResult.Cancel);
+            CloseDialog(DialogResult.Close);
         }
 
         private async Task OnCascadeBindSelectClick(SelectedItem item)

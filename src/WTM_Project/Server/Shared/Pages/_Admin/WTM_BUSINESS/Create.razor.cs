@@ -141,7 +141,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BUSINESS
 
         public void OnClose()
         {
-            this.CloseDialog(DialogResult.Cancel);
+            this.CloseDialog(DialogResult.Close);
         }
 
         public bool IsDisabled1()

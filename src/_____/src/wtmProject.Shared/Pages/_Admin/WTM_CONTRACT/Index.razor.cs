@@ -431,7 +431,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
 		private async Task OnCreateClick(IEnumerable<WTM_CONTRACT_View> items)
 		{
 			var result = await OpenDialog<Create>(WtmBlazor.Localizer["Sys.Create"], null);
-			if (result == DialogResult.OK)
+			if (result == DialogResult.Yes)
 			{
 				await dataTable.QueryAsync(null);
 			}
@@ -444,7 +444,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
 		private async Task OnEditClick(WTM_CONTRACT_View item)
 		{
 			var result = await OpenDialog<Edit>(WtmBlazor.Localizer["Sys.Edit"], x => x.id == item.ID.ToString());
-			if (result == DialogResult.OK)
+			if (result == DialogResult.Yes)
 			{
 				await dataTable.QueryAsync(null);
 			}
@@ -510,7 +510,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
 		private async Task OnImportClick(IEnumerable<WTM_CONTRACT_View> items)
 		{
 			var result = await OpenDialog<Import>(WtmBlazor.Localizer["Sys.Import"], null);
-			if (result == DialogResult.OK)
+			if (result == DialogResult.Yes)
 			{
 				
 				await dataTable.QueryAsync(null);

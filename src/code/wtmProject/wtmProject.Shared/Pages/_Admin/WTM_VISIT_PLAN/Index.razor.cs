@@ -18,7 +18,6 @@ using Microsoft.AspNetCore.Components.RenderTree;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Localization;
 using WtmBlazorUtils;
-using wtmProject.ViewModel.Extensions.VM;
 using WalkingTec.Mvvm.Core.Extensions;
 using WalkingTec.Mvvm.Core;
 using wtmProject.ViewModel._Admin.WTM_VISIT_PLANVMs;
@@ -59,7 +58,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
         private async Task OnCreateClick(IEnumerable<WTM_VISIT_PLAN_View> items)
         {
             var result = await OpenDialog<CreateOld>(WtmBlazor.Localizer["Sys.Create"], size: Size.ExtraExtraLarge);
-            if (result == DialogResult.OK)
+            if (result == DialogResult.Yes)
             {
                 await dataTable.QueryAsync();
             }
@@ -68,7 +67,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
         {
             var result = await OpenDialog<Edit>(WtmBlazor.Localizer["Sys.Edit"], x => x.id == item.ID.ToString()
 , size: Size.ExtraExtraLarge);
-            if (result == DialogResult.OK)
+            if (result == DialogResult.Yes)
             {
                 await dataTable.QueryAsync();
             }
@@ -109,7 +108,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
         private async Task OnImportClick(IEnumerable<WTM_VISIT_PLAN_View> items)
         {
             var result = await OpenDialog<Import>(WtmBlazor.Localizer["Sys.Import"], size: Size.ExtraExtraLarge);
-            if (result == DialogResult.OK)
+            if (result == DialogResult.Yes)
             {
                 await dataTable.QueryAsync();
             }

@@ -21,7 +21,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT_IMPORT_TEMP
         private BootstrapBlazor.Components.ValidateForm vform { get; set; }
         
         //Model数据定义
-        private WTM_CONTRACT_IMPORT_TEMPVM Model;
+        private WTM_CONTRACT_IMPORT_TEMPVM Model = new();
         
         //数据查询
         protected override async Task OnInitializedAsync()

@@ -23,7 +23,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CUSTOM
         [Parameter]
         public string id{get;set;}
 
-        private WTM_BUSINESSVM Model = null;
+        private WTM_BUSINESSVM Model = new();
 
         private List<SelectedItem> AllWTM_CUSTOMs = new List<SelectedItem>();
         private List<SelectedItem> AllWTM_CUSTOM_PERSONs = new List<SelectedItem>();
@@ -130,7 +130,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CUSTOM
 
         public void OnClose()
         {
-            CloseDialog(DialogResult.Cancel);
+            CloseDialog(DialogResult.Close);
         }
     }
 }
