@@ -149,7 +149,9 @@ namespace WtmBlazorUtils
         /// <summary>注册页面所用的服务，client 指向后端；登录用户作为 LoginUserInfo 级联给每个页面</summary>
         public static IServiceCollection AddWtmBlazor(this IServiceCollection services, HttpClient client)
         {
-            services.AddBootstrapBlazor();
+            // 页面是中文的，BootstrapBlazor 的文字和日期也用中文
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentUICulture = new("zh-CN");
+            services.AddBootstrapBlazor(o => o.IgnoreLocalizerMissing = true);
             services.AddScoped<WtmToastService>();
             services.AddScoped<ToastService>(sp => sp.GetRequiredService<WtmToastService>());
             services.AddSingleton(new ApiClient(client));

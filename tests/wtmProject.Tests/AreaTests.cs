@@ -8,11 +8,77 @@ namespace wtmProject.Tests
     public class AreaTests : PageTest
     {
         [Fact]
-        public async Task Index_lists_the_stored_areas()
+        public async Task Index_searches_deletes_and_exports()
         {
-            await Post<WTM_AREA>("/api/WTM_AREA/add", new { Entity = new WTM_AREA { AreaCode = "A1", AreaName = "华东" } });
-            var cut = RenderPage<Area.Index>();
-            cut.WaitForAssertion(() => Assert.Contains("华东", cut.Markup), TimeSpan.FromSeconds(5));
+            await Add("WTM_AREA", new WTM_AREA { AreaCode = "A1", AreaName = "华东" });
+            await Add("WTM_AREA", new WTM_AREA { AreaCode = "A2", AreaName = "华南" });
+            await Add("WTM_AREA", new WTM_AREA { AreaCode = "B1", AreaName = "西北" });
+            Open<Area.Index>();
+            WaitFor("西北");
+            Fill("片区编号", "A", Cut.Find("form"));
+            Click("搜索");
+            WaitForNo("西北");
+            Click("导出");
+            Cut.WaitForAssertion(() => Assert.Single(Downloads.Files));
+            Assert.Equal(["华东", "华南"], Rows(Downloads.Files[0].Data).Select(r => r["片区名称"]));
+            Check("华南");
+            Click("导出");
+            Cut.WaitForAssertion(() => Assert.Equal(2, Downloads.Files.Count));
+            Assert.Equal(["华南"], Rows(Downloads.Files[1].Data).Select(r => r["片区名称"]));
+            Click("批量删除");
+            WaitForNo("华南");
+            Click("删除", Row("华东"));
+            WaitForNo("华东");
+            Assert.Single(await Get<List<object>>("/api/WTM_AREA/GetWTM_AREAs"));
+        }
+    
+        [Fact]
+        public async Task Create_edit_and_details_through_the_dialogs()
+        {
+            Open<Area.Index>();
+            Click("新建");
+            Fill("片区编号", "A1");
+            Fill("片区名称", "华东");
+            Submit();
+            WaitFor("华东");
+            Click("修改", Row("华东"));
+            Fill("片区名称", "华东区", was: "华东");
+            Submit();
+            WaitFor("华东区");
+            Click("详细", Row("华东区"));
+            Cut.WaitForAssertion(() => Assert.Contains("华东区", Dialog.TextContent));
+            Assert.Single(await Get<object[]>("/api/WTM_AREA/GetWTM_AREAs"));
+        }
+
+        [Fact]
+        public void Create_shows_the_field_error_of_a_400()
+        {
+            Open<Area.Create>();
+            Fill("片区编号", "A1");
+            Submit();
+            WaitFor("操作成功");
+            Open<Area.Create>();
+            Fill("片区编号", "A1");
+            Submit();
+            Cut.WaitForAssertion(() => Assert.Contains("is-invalid", Cut.Find("input").ClassName));
+        }
+
+        [Fact]
+        public void Import_adds_good_rows_and_offers_the_error_file()
+        {
+            Open<Area.Index>();
+            Click("导入");
+            Click("下载模板", Dialog);
+            Cut.WaitForAssertion(() => Assert.Single(Downloads.Files));
+            Assert.Equal(["片区编号", "片区名称"], Header(Downloads.Files[0].Data));
+            Upload("a.xlsx", Xlsx(["片区编号", "片区名称"], ["A1", "华东"], ["A1", "重复"], ["A2", "华南"]));
+            Submit();
+            Cut.WaitForAssertion(() => Assert.DoesNotContain("display:none", Dialog.InnerHtml));
+            Click("下载", Dialog);
+            Cut.WaitForAssertion(() => Assert.Equal(2, Downloads.Files.Count));
+            Assert.Equal("第3行：片区编号已存在", Rows(Downloads.Files[1].Data).Single()["错误"]);
+            Click("关闭", Dialog);
+            Row("华南");
         }
     }
 }

@@ -1,11 +1,15 @@
 using System.Net.Http.Json;
+using AngleSharp.Dom;
 using BootstrapBlazor.Components;
 using Bunit;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
+using MiniExcelLibs;
 using WtmBlazorUtils;
+using Xunit;
 
 namespace wtmProject.Tests
 {
@@ -14,7 +18,7 @@ namespace wtmProject.Tests
     {
         private readonly Dictionary<string, string> settings;
 
-        public Backend(Dictionary<string, string> settings = null) => this.settings = settings ?? new();
+        public Backend(Dictionary<string, string> settings) => this.settings = settings ?? new();
 
         protected override void ConfigureWebHost(IWebHostBuilder builder)
         {
@@ -25,33 +29,126 @@ namespace wtmProject.Tests
         }
     }
 
-    /// <summary>用真实的页面、BasePage 和接口客户端对着进程内的替身后端渲染页面</summary>
+    /// <summary>记下交给浏览器下载的文件</summary>
+    public class Downloads : DownloadService
+    {
+        public List<(string Name, byte[] Data)> Files { get; } = new();
+
+        public override Task DownloadFromStreamAsync(DownloadOption option)
+        {
+            var data = new MemoryStream();
+            option.FileStream.CopyTo(data);
+            Files.Add((option.FileName, data.ToArray()));
+            return Task.CompletedTask;
+        }
+    }
+
+    /// <summary>用真实的页面、BasePage 和接口客户端对着进程内的替身后端渲染并操作页面</summary>
     public abstract class PageTest : BunitContext
     {
         protected readonly Backend Backend;
         protected readonly HttpClient Api;
+        protected readonly Downloads Downloads = new();
+        protected IRenderedComponent<BootstrapBlazorRoot> Cut;
 
         protected PageTest(Dictionary<string, string> settings = null)
         {
             Backend = new Backend(settings);
             Api = Backend.CreateClient();
             Services.AddWtmBlazor(Api);
+            Services.AddSingleton<DownloadService>(Downloads);
             JSInterop.Mode = JSRuntimeMode.Loose;
+            DefaultWaitTimeout = TimeSpan.FromSeconds(10);
         }
 
         /// <summary>在 BootstrapBlazorRoot 里渲染页面，弹窗和提示才能显示</summary>
-        protected IRenderedComponent<BootstrapBlazorRoot> RenderPage<T>(Action<ComponentParameterCollectionBuilder<T>> parameters = null) where T : IComponent
+        protected IRenderedComponent<BootstrapBlazorRoot> Open<T>(Action<ComponentParameterCollectionBuilder<T>> parameters = null) where T : IComponent
         {
-            return Render<BootstrapBlazorRoot>(p => p.AddChildContent<T>(parameters ?? (_ => { })));
+            return Cut = Render<BootstrapBlazorRoot>(p => p.AddChildContent<T>(parameters ?? (_ => { })));
         }
 
-        /// <summary>直接调用后端，准备数据</summary>
-        protected async Task<T> Post<T>(string url, object body)
+        /// <summary>直接调用后端准备数据，返回保存后的实体</summary>
+        protected async Task<T> Add<T>(string area, T entity)
         {
-            var res = await Api.PostAsJsonAsync(url, body, ApiClient.JsonOptions);
+            var res = await Api.PostAsJsonAsync($"/api/{area}/add", new { Entity = entity }, ApiClient.JsonOptions);
             res.EnsureSuccessStatusCode();
             return await res.Content.ReadFromJsonAsync<T>(ApiClient.JsonOptions);
         }
+
+        protected Task<T> Get<T>(string url) => Api.GetFromJsonAsync<T>(url, ApiClient.JsonOptions);
+
+        protected void WaitFor(string text) => Cut.WaitForAssertion(() => Assert.Contains(text, Cut.Markup));
+
+        protected void WaitForNo(string text) => Cut.WaitForAssertion(() => Assert.DoesNotContain(text, Cut.Markup));
+
+        /// <summary>最后打开的弹窗</summary>
+        protected IElement Dialog => Cut.FindAll(".modal.show .modal-dialog").LastOrDefault();
+
+        /// <summary>列表中含有该文字的一行（等它出现）</summary>
+        protected IElement Row(string text)
+        {
+            Cut.WaitForAssertion(() => Assert.Contains(Rows(), r => r.TextContent.Contains(text)));
+            return Rows().Last(r => r.TextContent.Contains(text));
+        }
+
+        private IEnumerable<IElement> Rows() => Cut.FindAll(".table-row, tbody tr");
+
+        /// <summary>点 scope（缺省为整页）里文字为 text 的最后一个按钮</summary>
+        protected void Click(string text, IElement scope = null)
+        {
+            Cut.WaitForAssertion(() => Assert.NotEmpty(Buttons(text, scope)));
+            Buttons(text, scope).Last().Click();
+        }
+
+        private IEnumerable<IElement> Buttons(string text, IElement scope) =>
+            (scope?.QuerySelectorAll("button, .dropdown-item") ?? Cut.FindAll("button, .dropdown-item")).Where(b => b.TextContent.Trim() == text);
+
+        /// <summary>在弹窗（或 scope）里按标签填写输入框；给了 was 时先等输入框显示出原值</summary>
+        protected void Fill(string label, string value, IElement scope = null, string was = null)
+        {
+            Cut.WaitForAssertion(() => Assert.Equal(was ?? Input(label, scope)?.GetAttribute("value") ?? "", Input(label, scope)?.GetAttribute("value") ?? ""));
+            Input(label, scope).Change(value);
+        }
+
+        private IElement Input(string label, IElement scope)
+        {
+            var id = ((scope ?? Dialog)?.QuerySelectorAll("label") ?? Cut.FindAll("label")).LastOrDefault(l => l.TextContent.Trim() == label)?.GetAttribute("for");
+            return id == null ? null : Cut.FindAll($"[id='{id}']").FirstOrDefault();
+        }
+
+        /// <summary>在下拉框（按标签找）里选一项</summary>
+        protected void Choose(string label, string item, IElement scope = null)
+        {
+            Cut.WaitForAssertion(() => Assert.NotNull(Input(label, scope)?.ParentElement?.QuerySelectorAll(".dropdown-item").FirstOrDefault(i => i.TextContent.Trim() == item)));
+            Input(label, scope).ParentElement.QuerySelectorAll(".dropdown-item").First(i => i.TextContent.Trim() == item).Click();
+        }
+
+        protected void Submit() => Cut.WaitForAssertion(() => (Dialog?.QuerySelector("form") ?? Cut.Find("form")).Submit());
+
+        /// <summary>勾选列表中含有该文字的行</summary>
+        protected void Check(string text) => Row(text).QuerySelector("input[type=checkbox]").Click();
+
+        /// <summary>在最后一个上传框上传文件</summary>
+        protected void Upload(string name, byte[] data)
+        {
+            Cut.WaitForAssertion(() => Assert.NotEmpty(Cut.FindComponents<InputFile>()));
+            Cut.FindComponents<InputFile>().Last().UploadFiles(InputFileContent.CreateFromBinary(data, name));
+        }
+
+        /// <summary>生成 xlsx：首行为表头</summary>
+        protected static byte[] Xlsx(params string[][] rows)
+        {
+            var data = rows.Skip(1).Select(r => rows[0].Zip(r).ToDictionary(x => x.First, x => (object)x.Second)).ToList();
+            var stream = new MemoryStream();
+            stream.SaveAs(data);
+            return stream.ToArray();
+        }
+
+        /// <summary>xlsx 的表头</summary>
+        protected static IEnumerable<object> Header(byte[] xlsx) => ((IDictionary<string, object>)new MemoryStream(xlsx).Query().First()).Values;
+
+        /// <summary>读 xlsx 为行（每行为“表头=值”的字典）</summary>
+        protected static List<IDictionary<string, object>> Rows(byte[] xlsx) => new MemoryStream(xlsx).Query(useHeaderRow: true).Cast<IDictionary<string, object>>().ToList();
 
         protected override void Dispose(bool disposing)
         {
