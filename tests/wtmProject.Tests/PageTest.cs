@@ -1,4 +1,5 @@
 using System.Net.Http.Json;
+using System.Text.Json;
 using AngleSharp.Dom;
 using BootstrapBlazor.Components;
 using Bunit;
@@ -10,6 +11,8 @@ using Microsoft.Extensions.DependencyInjection;
 using MiniExcelLibs;
 using WtmBlazorUtils;
 using Xunit;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace wtmProject.Tests
 {
@@ -75,11 +78,19 @@ namespace wtmProject.Tests
             return await res.Content.ReadFromJsonAsync<T>(ApiClient.JsonOptions);
         }
 
+        /// <summary>查询一张表的全部行</summary>
+        protected async Task<List<T>> Search<T>(string area, object searcher = null)
+        {
+            var res = await Api.PostAsJsonAsync($"/api/{area}/Search", searcher ?? new { Limit = 0 }, ApiClient.JsonOptions);
+            return (await res.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("Data").Deserialize<List<T>>(ApiClient.JsonOptions);
+        }
+
         protected Task<T> Get<T>(string url) => Api.GetFromJsonAsync<T>(url, ApiClient.JsonOptions);
 
         protected void WaitFor(string text) => Cut.WaitForAssertion(() => Assert.Contains(text, Cut.Markup));
 
-        protected void WaitForNo(string text) => Cut.WaitForAssertion(() => Assert.DoesNotContain(text, Cut.Markup));
+        /// <summary>等列表里不再有含该文字的行</summary>
+        protected void WaitForNo(string text) => Cut.WaitForAssertion(() => Assert.DoesNotContain(Rows(), r => r.TextContent.Contains(text)));
 
         /// <summary>最后打开的弹窗</summary>
         protected IElement Dialog => Cut.FindAll(".modal.show .modal-dialog").LastOrDefault();
@@ -119,9 +130,11 @@ namespace wtmProject.Tests
         /// <summary>在下拉框（按标签找）里选一项</summary>
         protected void Choose(string label, string item, IElement scope = null)
         {
-            Cut.WaitForAssertion(() => Assert.NotNull(Input(label, scope)?.ParentElement?.QuerySelectorAll(".dropdown-item").FirstOrDefault(i => i.TextContent.Trim() == item)));
-            Input(label, scope).ParentElement.QuerySelectorAll(".dropdown-item").First(i => i.TextContent.Trim() == item).Click();
+            Cut.WaitForAssertion(() => Assert.NotNull(Item(label, item, scope)));
+            Item(label, item, scope).Click();
         }
+
+        private IElement Item(string label, string item, IElement scope) => Input(label, scope)?.Closest(".dropdown")?.QuerySelectorAll(".dropdown-item").FirstOrDefault(i => i.TextContent.Trim() == item);
 
         protected void Submit() => Cut.WaitForAssertion(() => (Dialog?.QuerySelector("form") ?? Cut.Find("form")).Submit());
 

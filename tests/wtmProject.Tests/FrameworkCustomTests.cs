@@ -1,0 +1,26 @@
+using Bunit;
+using Xunit;
+using Custom = wtmProject.Shared.Pages._Admin.FrameworkCustom;
+
+namespace wtmProject.Tests
+{
+    public class FrameworkCustomTests : PageTest
+    {
+        [Fact]
+        public void Create_edit_details_and_delete_a_custom()
+        {
+            Open<Custom.Index>();
+            Click("新建");
+            Fill("客户编号", "C1");
+            Fill("客户名称", "长江集团");
+            Submit();
+            Click("修改", Row("长江集团"));
+            Fill("客户名称", "长江控股", was: "长江集团");
+            Submit();
+            Click("详细", Row("长江控股"));
+            Cut.WaitForAssertion(() => Assert.Contains("C1", Dialog.TextContent));
+            Click("删除", Row("长江控股"));
+            WaitForNo("长江控股");
+        }
+    }
+}
