@@ -15,7 +15,7 @@ namespace wtmProject.Tests
             await Add("WTM_AREA", new WTM_AREA { AreaCode = "B1", AreaName = "西北" });
             Open<Area.Index>();
             WaitFor("西北");
-            Fill("片区编号", "A", Cut.Find("form"));
+            Fill("片区编号", "A");
             Click("搜索");
             WaitForNo("西北");
             Click("导出");
@@ -27,7 +27,7 @@ namespace wtmProject.Tests
             Assert.Equal(["华南"], Rows(Downloads.Files[1].Data).Select(r => r["片区名称"]));
             Click("批量删除");
             WaitForNo("华南");
-            Click("删除", Row("华东"));
+            ClickRow("华东", "删除");
             WaitForNo("华东");
             Assert.Single(await Get<List<object>>("/api/WTM_AREA/GetWTM_AREAs"));
         }
@@ -41,11 +41,11 @@ namespace wtmProject.Tests
             Fill("片区名称", "华东");
             Submit();
             WaitFor("华东");
-            Click("修改", Row("华东"));
+            ClickRow("华东", "修改");
             Fill("片区名称", "华东区", was: "华东");
             Submit();
             WaitFor("华东区");
-            Click("详细", Row("华东区"));
+            ClickRow("华东区", "详细");
             Cut.WaitForAssertion(() => Assert.Contains("华东区", Dialog.TextContent));
             Assert.Single(await Get<object[]>("/api/WTM_AREA/GetWTM_AREAs"));
         }
@@ -68,16 +68,16 @@ namespace wtmProject.Tests
         {
             Open<Area.Index>();
             Click("导入");
-            Click("下载模板", Dialog);
+            ClickDialog("下载模板");
             Cut.WaitForAssertion(() => Assert.Single(Downloads.Files));
             Assert.Equal(["片区编号", "片区名称"], Header(Downloads.Files[0].Data));
             Upload("a.xlsx", Xlsx(["片区编号", "片区名称"], ["A1", "华东"], ["A1", "重复"], ["A2", "华南"]));
             Submit();
             Cut.WaitForAssertion(() => Assert.DoesNotContain("display:none", Dialog.InnerHtml));
-            Click("下载", Dialog);
+            ClickDialog("下载");
             Cut.WaitForAssertion(() => Assert.Equal(2, Downloads.Files.Count));
             Assert.Equal("第3行：片区编号已存在", Rows(Downloads.Files[1].Data).Single()["错误"]);
-            Click("关闭", Dialog);
+            ClickDialog("关闭");
             Row("华南");
         }
     }

@@ -14,12 +14,12 @@ namespace wtmProject.Tests
             Fill("客户编号", "C1");
             Fill("客户名称", "长江集团");
             Submit();
-            Click("修改", Row("长江集团"));
+            ClickRow("长江集团", "修改");
             Fill("客户名称", "长江控股", was: "长江集团");
             Submit();
-            Click("详细", Row("长江控股"));
+            ClickRow("长江控股", "详细");
             Cut.WaitForAssertion(() => Assert.Contains("C1", Dialog.TextContent));
-            Click("删除", Row("长江控股"));
+            ClickRow("长江控股", "删除");
             WaitForNo("长江控股");
         }
     }

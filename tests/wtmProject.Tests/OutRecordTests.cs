@@ -20,10 +20,10 @@ namespace wtmProject.Tests
             Choose("项目", "工程质量服务");
             Submit();
             Row("长江控股");
-            Click("修改", Row("武汉"));
+            ClickRow("武汉", "修改");
             Fill("城市", "宜昌", was: "武汉");
             Submit();
-            Click("详细", Row("宜昌"));
+            ClickRow("宜昌", "详细");
             Cut.WaitForAssertion(() => Assert.Contains("工程质量服务", Dialog.TextContent));
             Assert.Contains("张三", Dialog.TextContent);
         }
@@ -33,13 +33,13 @@ namespace wtmProject.Tests
         {
             Open<OutRecord.Index>();
             Click("导入");
-            Click("下载模板", Dialog);
+            ClickDialog("下载模板");
             Cut.WaitForAssertion(() => Assert.Single(Downloads.Files));
             Assert.Equal(["外出人", "城市", "开始时间", "结束时间", "外出类型", "客户", "项目", "备注"], Header(Downloads.Files[0].Data));
             Upload("o.xlsx", Xlsx(["外出人", "城市", "外出类型", "项目"], ["张三", "武汉", "拜访", "工程质量服务"], ["王五", "南京", "出差", ""]));
             Submit();
             Cut.WaitForAssertion(() => Assert.DoesNotContain("display:none", Dialog.InnerHtml));
-            Click("下载", Dialog);
+            ClickDialog("下载");
             Cut.WaitForAssertion(() => Assert.Equal(2, Downloads.Files.Count));
             Assert.Equal("第3行：外出人“王五”无法识别", Rows(Downloads.Files[1].Data).Single()["错误"]);
             var saved = Assert.Single(await Search<FrameworkOutRecord>("_FrameworkOutRecord"));

@@ -60,6 +60,7 @@ namespace wtmProject.Tests
             Api = Backend.CreateClient();
             Services.AddWtmBlazor(Api);
             Services.AddSingleton<DownloadService>(Downloads);
+            Services.Configure<BootstrapBlazorOptions>(o => o.TableSettings.TableRenderMode = TableRenderMode.Table);
             JSInterop.Mode = JSRuntimeMode.Loose;
             DefaultWaitTimeout = TimeSpan.FromSeconds(10);
         }
@@ -87,7 +88,7 @@ namespace wtmProject.Tests
 
         protected Task<T> Get<T>(string url) => Api.GetFromJsonAsync<T>(url, ApiClient.JsonOptions);
 
-        protected void WaitFor(string text) => Cut.WaitForAssertion(() => Assert.Contains(text, Cut.Markup));
+        protected void WaitFor(string text) => Act(() => Assert.Contains(text, Cut.Markup));
 
         /// <summary>等列表里不再有含该文字的行</summary>
         protected void WaitForNo(string text) => Cut.WaitForAssertion(() => Assert.DoesNotContain(Rows(), r => r.TextContent.Contains(text)));
@@ -95,51 +96,52 @@ namespace wtmProject.Tests
         /// <summary>最后打开的弹窗</summary>
         protected IElement Dialog => Cut.FindAll(".modal.show .modal-dialog").LastOrDefault();
 
-        /// <summary>列表中含有该文字的一行（等它出现）</summary>
-        protected IElement Row(string text)
+        /// <summary>列表中含有该文字（以及 with）的一行，等它出现</summary>
+        protected IElement Row(string text, string with = "")
         {
-            Cut.WaitForAssertion(() => Assert.Contains(Rows(), r => r.TextContent.Contains(text)));
-            return Rows().Last(r => r.TextContent.Contains(text));
+            Act(() => FindRow(text, with));
+            return FindRow(text, with);
         }
 
-        private IEnumerable<IElement> Rows() => Cut.FindAll(".table-row, tbody tr");
+        private IElement FindRow(string text, string with = "") => Rows().Last(r => r.TextContent.Contains(text) && r.TextContent.Contains(with));
 
-        /// <summary>点 scope（缺省为整页）里文字为 text 的最后一个按钮</summary>
-        protected void Click(string text, IElement scope = null)
-        {
-            Cut.WaitForAssertion(() => Assert.NotEmpty(Buttons(text, scope)));
-            Buttons(text, scope).Last().Click();
-        }
+        private IEnumerable<IElement> Rows() => Cut.FindAll("tbody tr");
+
+        /// <summary>做一次页面操作；页面正在重新渲染时（事件已失效）重试</summary>
+        protected void Act(Action action) => Cut.WaitForAssertion(action);
+
+        /// <summary>点文字为 text 的最后一个按钮</summary>
+        protected void Click(string text) => Act(() => Buttons(text, null).Last().Click());
+
+        /// <summary>点列表中含有 row 的那一行里的按钮</summary>
+        protected void ClickRow(string row, string text) => Act(() => Buttons(text, FindRow(row)).Last().Click());
+
+        /// <summary>点最后打开的弹窗里的按钮</summary>
+        protected void ClickDialog(string text) => Act(() => Buttons(text, Dialog).Last().Click());
 
         private IEnumerable<IElement> Buttons(string text, IElement scope) =>
             (scope?.QuerySelectorAll("button, .dropdown-item") ?? Cut.FindAll("button, .dropdown-item")).Where(b => b.TextContent.Trim() == text);
 
-        /// <summary>在弹窗（或 scope）里按标签填写输入框；给了 was 时先等输入框显示出原值</summary>
-        protected void Fill(string label, string value, IElement scope = null, string was = null)
+        /// <summary>按标签填写输入框（弹窗打开时在弹窗里找）；给了 was 时先等输入框显示出原值</summary>
+        protected void Fill(string label, string value, string was = null) => Act(() =>
         {
-            Cut.WaitForAssertion(() => Assert.Equal(was ?? Input(label, scope)?.GetAttribute("value") ?? "", Input(label, scope)?.GetAttribute("value") ?? ""));
-            Input(label, scope).Change(value);
-        }
+            Assert.Equal(was ?? Input(label).GetAttribute("value") ?? "", Input(label).GetAttribute("value") ?? "");
+            Input(label).Change(value);
+        });
 
-        private IElement Input(string label, IElement scope)
+        private IElement Input(string label)
         {
-            var id = ((scope ?? Dialog)?.QuerySelectorAll("label") ?? Cut.FindAll("label")).LastOrDefault(l => l.TextContent.Trim() == label)?.GetAttribute("for");
-            return id == null ? null : Cut.FindAll($"[id='{id}']").FirstOrDefault();
+            var id = (Dialog?.QuerySelectorAll("label") ?? Cut.FindAll("label")).Last(l => l.TextContent.Trim() == label).GetAttribute("for");
+            return Cut.Find($"[id='{id}']");
         }
 
         /// <summary>在下拉框（按标签找）里选一项</summary>
-        protected void Choose(string label, string item, IElement scope = null)
-        {
-            Cut.WaitForAssertion(() => Assert.NotNull(Item(label, item, scope)));
-            Item(label, item, scope).Click();
-        }
+        protected void Choose(string label, string item) => Act(() => Input(label).Closest(".dropdown").QuerySelectorAll(".dropdown-item").First(i => i.TextContent.Trim() == item).Click());
 
-        private IElement Item(string label, string item, IElement scope) => Input(label, scope)?.Closest(".dropdown")?.QuerySelectorAll(".dropdown-item").FirstOrDefault(i => i.TextContent.Trim() == item);
-
-        protected void Submit() => Cut.WaitForAssertion(() => (Dialog?.QuerySelector("form") ?? Cut.Find("form")).Submit());
+        protected void Submit() => Act(() => (Dialog?.QuerySelector("form") ?? Cut.Find("form")).Submit());
 
         /// <summary>勾选列表中含有该文字的行</summary>
-        protected void Check(string text) => Row(text).QuerySelector("input[type=checkbox]").Click();
+        protected void Check(string text) => Act(() => FindRow(text).QuerySelector("input[type=checkbox]").Click());
 
         /// <summary>在最后一个上传框上传文件</summary>
         protected void Upload(string name, byte[] data)

@@ -16,12 +16,12 @@ namespace wtmProject.Tests
             Fill("项目编号", "P3");
             Fill("项目名称", "智慧交通");
             Submit();
-            Click("修改", Row("智慧交通"));
+            ClickRow("智慧交通", "修改");
             Fill("项目名称", "智慧城市", was: "智慧交通");
             Submit();
-            Click("详细", Row("智慧城市"));
+            ClickRow("智慧城市", "详细");
             Cut.WaitForAssertion(() => Assert.Contains("P3", Dialog.TextContent));
-            Click("删除", Row("智慧城市"));
+            ClickRow("智慧城市", "删除");
             WaitForNo("智慧城市");
         }
     }

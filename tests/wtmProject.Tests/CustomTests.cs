@@ -1,0 +1,106 @@
+using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.AspNetCore.Components;
+using wtmProject.Model;
+using wtmProject.ViewModel._Admin.WTM_CUSTOMVMs;
+using Xunit;
+using Custom = wtmProject.Shared.Pages._Admin.WTM_CUSTOM;
+using Pages = wtmProject.Shared.Pages;
+
+namespace wtmProject.Tests
+{
+    public class CustomTests : PageTest
+    {
+        private async Task<WTM_CUSTOM> AddCustom()
+        {
+            var area = await Add("WTM_AREA", new WTM_AREA { AreaCode = "A1", AreaName = "华中" });
+            return await Add("WTM_CUSTOM", new WTM_CUSTOM
+            {
+                CustomAllName = "长江建设集团",
+                AreaId = area.ID,
+                CustomPerson = [new() { PersonName = "王经理", PersonPhone = "13800000001" }, new() { PersonName = "李工" }]
+            });
+        }
+
+        private void AddContact(string name, string phone)
+        {
+            ClickDialog("新建");
+            Act(() => Dialog.QuerySelectorAll("tbody tr").Last().QuerySelectorAll("input.form-control")[0].Change(name));
+            Act(() => Dialog.QuerySelectorAll("tbody tr").Last().QuerySelectorAll("input.form-control")[1].Change(phone));
+            Act(() => Dialog.QuerySelectorAll("tbody tr").Last().QuerySelectorAll("button").First(b => b.TextContent.Trim() == "保存").Click());
+        }
+
+        [Fact]
+        public async Task Create_a_customer_with_two_contacts()
+        {
+            await Add("WTM_AREA", new WTM_AREA { AreaCode = "A1", AreaName = "华中" });
+            Open<Custom.Index>();
+            Click("新建");
+            Fill("客户全称", "长江建设集团");
+            Choose("片区", "华中");
+            Choose("客户类别", "企业");
+            AddContact("王经理", "13800000001");
+            AddContact("李工", "13800000002");
+            Submit();
+            Assert.EndsWith("2", Row("长江建设集团", with: "企业").QuerySelectorAll("td")[8].TextContent.Trim());
+            var saved = (await Search<WTM_CUSTOM>("WTM_CUSTOM")).Single();
+            Assert.Equal(["王经理", "李工"], saved.CustomPerson.Select(p => p.PersonName));
+        }
+
+        [Fact]
+        public async Task Edit_hints_similar_names_and_keeps_the_contacts()
+        {
+            var custom = await AddCustom();
+            Open<Custom.Edit>(p => p.Add(x => x.id, custom.ID.ToString()));
+            Row("王经理");
+            Cut.Find("input.form-control").Input("长江建设");
+            WaitFor("已有相近客户：长江建设集团");
+            Fill("客户全称", "长江建设集团公司", was: "长江建设集团");
+            Submit();
+            WaitFor("操作成功");
+            var saved = await Get<WTM_CUSTOMVM>("/api/WTM_CUSTOM/" + custom.ID);
+            Assert.Equal("长江建设集团公司", saved.Entity.CustomAllName);
+            Assert.Equal(2, saved.Entity.CustomPerson.Count);
+        }
+
+        [Fact]
+        public async Task Home_lookup_opens_the_customer_report()
+        {
+            var custom = await AddCustom();
+            Open<Pages.Index>();
+            Click("快捷查询");
+            WaitFor("无效的客户名称");
+            Choose("客户全称：", "长江建设集团");
+            Click("快捷查询");
+            Act(() => Assert.EndsWith("/CustomReport/Report/" + custom.ID, Services.GetRequiredService<NavigationManager>().Uri));
+            Open<Pages.CustomReport>(p => p.Add(x => x.id, custom.ID.ToString()));
+            WaitFor("13800000001");
+            Assert.Contains("华中", Cut.Markup);
+        }
+
+        [Fact]
+        public async Task Home_creates_a_customer()
+        {
+            Open<Pages.Index>();
+            Click("新增客户档案");
+            Fill("客户全称", "汉江实业");
+            AddContact("赵总", "13900000000");
+            Submit();
+            Act(() => Assert.EndsWith("/_Admin/WTM_CUSTOM", Services.GetRequiredService<NavigationManager>().Uri));
+            Assert.Equal("赵总", (await Search<WTM_CUSTOM>("WTM_CUSTOM")).Single().CustomPerson.Single().PersonName);
+        }
+
+        [Fact]
+        public async Task Import_reads_enums_and_lookups_and_rejects_an_unknown_area()
+        {
+            await AddCustom();
+            Open<Custom.Import>();
+            Upload("c.xlsx", Xlsx(["客户全称", "客户类别", "片区", "上级单位"], ["汉江实业", "企业", "华中", "长江建设集团"], ["湘江实业", "政府", "华北", ""]));
+            Submit();
+            Cut.WaitForAssertion(() => Assert.DoesNotContain("display:none", Cut.Markup));
+            var imported = (await Search<WTM_CUSTOM_View>("WTM_CUSTOM")).Single(c => c.CustomAllName == "汉江实业");
+            Assert.Equal((CustomClassEnum.Enterprise, "华中", "长江建设集团"), (imported.CustomClass.Value, imported.AreaName_view, imported.ParentName_view));
+            Assert.Equal(2, (await Search<WTM_CUSTOM>("WTM_CUSTOM")).Count);
+        }
+    }
+}
