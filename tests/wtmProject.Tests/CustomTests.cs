@@ -102,5 +102,25 @@ namespace wtmProject.Tests
             Assert.Equal((CustomClassEnum.Enterprise, "华中", "长江建设集团"), (imported.CustomClass.Value, imported.AreaName_view, imported.ParentName_view));
             Assert.Equal(2, (await Search<WTM_CUSTOM>("WTM_CUSTOM")).Count);
         }
+    
+        [Fact]
+        public async Task Customer_report_adds_up_the_received_billing_of_each_contract()
+        {
+            var custom = await AddCustom();
+            await Add("WTM_VISIT_PLAN", new WTM_VISIT_PLAN { CustomId = custom.ID, VisitTarget = "介绍检测业务", VisitStartTime = new DateTime(2026, 3, 2) });
+            var contract = await Add("WTM_CONTRACT", new WTM_CONTRACT { CustomId = custom.ID, ContractCode = "HT-01", ContractName = "检测合同", ContractAmount = 90000 });
+            foreach (var (amount, status) in new[] { (30000m, ReceivedStatusEnum.Yes), (20000m, ReceivedStatusEnum.Yes), (40000m, ReceivedStatusEnum.No) })
+            {
+                await Add("WTM_BILLING_LIST", new WTM_BILLING_LIST { ContractId = contract.ID, CustomId = custom.ID, BillingAmount = amount, ReceivedStatus = status, BillingDate = new DateTime(2026, 4, 1) });
+            }
+            Open<Pages.CustomReport>(p => p.Add(x => x.id, custom.ID.ToString()));
+            Click("拜访记录");
+            Row("介绍检测业务");
+            Click("合同信息");
+            Assert.Contains("50000", Row("HT-01").TextContent);
+            Assert.Contains(">2<", Row("HT-01").InnerHtml);
+            ClickRow("HT-01", "查看");
+            Act(() => Assert.Equal(3, Dialog.QuerySelectorAll("tbody tr").Length));
+        }
     }
 }

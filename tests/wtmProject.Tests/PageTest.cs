@@ -120,7 +120,7 @@ namespace wtmProject.Tests
         protected void ClickDialog(string text) => Act(() => Buttons(text, Dialog).Last().Click());
 
         private IEnumerable<IElement> Buttons(string text, IElement scope) =>
-            (scope?.QuerySelectorAll("button, .dropdown-item") ?? Cut.FindAll("button, .dropdown-item")).Where(b => b.TextContent.Trim() == text);
+            (scope?.QuerySelectorAll("button, .dropdown-item, .tabs-item") ?? Cut.FindAll("button, .dropdown-item, .tabs-item")).Where(b => b.TextContent.Trim() == text);
 
         /// <summary>按标签填写输入框（弹窗打开时在弹窗里找）；给了 was 时先等输入框显示出原值</summary>
         protected void Fill(string label, string value, string was = null) => Act(() =>

@@ -1,0 +1,85 @@
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+using wtmProject.Model;
+using wtmProject.ViewModel._Admin.WTM_BUSINESSVMs;
+using Xunit;
+using Business = wtmProject.Shared.Pages._Admin.WTM_BUSINESS;
+using Custom = wtmProject.Shared.Pages._Admin.WTM_CUSTOM;
+using Pages = wtmProject.Shared.Pages;
+
+namespace wtmProject.Tests
+{
+    public class BusinessTests : PageTest
+    {
+        private async Task<WTM_CUSTOM> AddCustom()
+        {
+            var area = await Add("WTM_AREA", new WTM_AREA { AreaCode = "A1", AreaName = "华中" });
+            return await Add("WTM_CUSTOM", new WTM_CUSTOM { CustomAllName = "长江建设集团", AreaId = area.ID, CustomPerson = [new() { PersonName = "王经理" }] });
+        }
+
+        [Fact]
+        public async Task Index_searches_by_stage_and_exports()
+        {
+            var custom = await AddCustom();
+            await Add("WTM_BUSINESS", new WTM_BUSINESS { CustomId = custom.ID, BusinessName = "质检一期", BusinessStatus = BusinessStatusEnum.新立项 });
+            await Add("WTM_BUSINESS", new WTM_BUSINESS { CustomId = custom.ID, BusinessName = "质检二期", BusinessStatus = BusinessStatusEnum.常规商机 });
+            Open<Business.Index>();
+            Row("质检二期");
+            Choose("商机阶段", "线索获取");
+            Click("搜索");
+            WaitForNo("质检二期");
+            Click("导出");
+            Act(() => Assert.Single(Downloads.Files));
+            Assert.Equal("长江建设集团", Rows(Downloads.Files[0].Data).Single()["客户名称"]);
+        }
+
+        [Fact]
+        public async Task Create_edit_and_details_of_a_lead()
+        {
+            var custom = await AddCustom();
+            Open<Business.Index>();
+            Click("新建");
+            Fill("年份", "2026");
+            Choose("客户", "长江建设集团");
+            Choose("市场负责人", "张三");
+            Fill("商机名称", "质检一期");
+            Choose("商机状态", "预签单");
+            Submit();
+            Row("质检一期", with: "华中");
+            ClickRow("质检一期", "修改");
+            Fill("商机名称", "质检二期", was: "质检一期");
+            Submit();
+            ClickRow("质检二期", "详细");
+            Act(() => Assert.Contains("预签单", Dialog.TextContent));
+            Assert.Contains("张三", Dialog.TextContent);
+        }
+
+        [Fact]
+        public async Task Home_creates_a_lead_with_its_requirement()
+        {
+            var custom = await AddCustom();
+            Open<Pages.Index>();
+            Click("新增商机线索");
+            Choose("客户", "长江建设集团");
+            Choose("拜访对象", "王经理");
+            Fill("商机名称", "检测服务");
+            Act(() => Dialog.QuerySelector("textarea").Change("需要年度检测"));
+            Submit();
+            Act(() => Assert.EndsWith("/_Admin/WTM_BUSINESS", Services.GetRequiredService<NavigationManager>().Uri));
+            var lead = (await Search<WTM_BUSINESS_View>("WTM_BUSINESS")).Single();
+            Assert.Equal(("需要年度检测", "王经理", "华中"), (lead.Requirement, lead.PersonName_view, lead.AreaName_view));
+        }
+
+        [Fact]
+        public async Task Customer_report_shows_leads_and_opens_their_details()
+        {
+            var custom = await AddCustom();
+            await Add("WTM_BUSINESS", new WTM_BUSINESS { CustomId = custom.ID, BusinessName = "质检一期", BusinessStatus = BusinessStatusEnum.跟踪商机, Follow = "已报价" });
+            Open<Custom.Report>(p => p.Add(x => x.id, custom.ID.ToString()));
+            Click("商机信息");
+            ClickRow("质检一期", "详细");
+            Act(() => Assert.Contains("已报价", Dialog.InnerHtml));
+        }
+    }
+}
