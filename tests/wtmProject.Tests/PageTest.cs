@@ -105,7 +105,7 @@ namespace wtmProject.Tests
 
         private IElement FindRow(string text, string with = "") => Rows().Last(r => r.TextContent.Contains(text) && r.TextContent.Contains(with));
 
-        private IEnumerable<IElement> Rows() => Cut.FindAll("tbody tr");
+        protected IEnumerable<IElement> Rows() => Cut.FindAll("table.table > tbody > tr");
 
         /// <summary>做一次页面操作；页面正在重新渲染时（事件已失效）重试</summary>
         protected void Act(Action action) => Cut.WaitForAssertion(action);

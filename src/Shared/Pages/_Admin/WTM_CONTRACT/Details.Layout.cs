@@ -79,11 +79,11 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
             builder.OpenComponent<Display<TValue>>(0);
             if (items != null)
             {
-                builder.AddAttribute(1, "Items", items);
+                builder.AddAttribute(1, "Lookup", items);
             }
             if (dateFormat != null)
             {
-                builder.AddAttribute(2, "DateFormat", dateFormat);
+                builder.AddAttribute(2, "FormatString", dateFormat);
             }
             builder.AddAttribute(3, "ShowLabel", true);
             builder.AddAttribute(4, "Value", value);

@@ -61,7 +61,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CUSTOM
         {
             var rv = await WtmBlazor.Api.CallAPI<wtmProject.ViewModel._Admin.WTM_CUSTOMVMs.WTM_CUSTOM_Temp>("/api/WTM_CUSTOM/GetCustomInfo?name=" + HttpUtility.UrlEncode(SearchModel.CustomAllName));
             Model = rv.Data;
-            CustomPersons = Model.CustomInfo.CustomPerson;
+            CustomPersons = Model.CustomInfo?.CustomPerson;
             VisitRecords = Model.VisitRecord;
             BusinessInfos = Model.BusinessInfo;
             ContractInfos = Model.ContractInfo;

@@ -42,7 +42,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
             Model = rv.Data;
             if (Model.Entity.VisitStartTime != null && Model.Entity.VisitEndTime != null)
             {
-                Model.VisitTimerange = $"{Model.Entity.VisitStartTime: yyyy-MM-dd}-{Model.Entity.VisitEndTime: yyyy-MM-dd}";
+                Model.VisitTimerange = $"{Model.Entity.VisitStartTime:yyyy-MM-dd}-{Model.Entity.VisitEndTime:yyyy-MM-dd}";
             }
         }
         public void OnClose()

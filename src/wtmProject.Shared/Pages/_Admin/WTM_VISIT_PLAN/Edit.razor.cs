@@ -33,6 +33,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
 
             var ret = await WtmBlazor.Api.CallAPI<WTM_VISIT_PLANVM>("/api/WTM_VISIT_PLAN/" + id);
             Model = ret.Data;
+            AllWTM_CUSTOM_PERSONs = await WtmBlazor.Api.CallItemsApi($"/api/WTM_VISIT_PLAN/GetWTM_CUSTOM_PERSONs_Temp?CustomId={Model.Entity.CustomId}", HttpMethodEnum.GET, null, null, null, WtmBlazor.Localizer["Sys.PleaseSelect"]);
             this.BindTimeRangeValue = new DateTimeRangeValue();
             if (Model.Entity.VisitStartTime.HasValue)
             {

@@ -150,7 +150,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BILLING_LIST
             var res = await WtmBlazor.Api.CallAPI<WTM_BILLING_LISTVM>("/api/WTM_BILLING_LIST/" + id);
             Model = res.Data;
 
-            Model.Entity.ContractCode = res.Data.Entity.Contract.ContractCode;
+            Model.Entity.ContractCode = res.Data.Entity.Contract?.ContractCode;
             await base.OnInitializedAsync();
         }
 

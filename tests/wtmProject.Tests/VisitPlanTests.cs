@@ -1,0 +1,109 @@
+using AngleSharp.Dom;
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using BootstrapBlazor.Components;
+using wtmProject.Model;
+using wtmProject.ViewModel._Admin.WTM_VISIT_PLANVMs;
+using Xunit;
+using Plan = wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN;
+
+namespace wtmProject.Tests
+{
+    public class VisitPlanTests : PageTest
+    {
+        private async Task<(WTM_CUSTOM, WTM_CUSTOM)> AddCustoms()
+        {
+            var area = await Add("WTM_AREA", new WTM_AREA { AreaCode = "A1", AreaName = "华中" });
+            return (await Add("WTM_CUSTOM", new WTM_CUSTOM { CustomAllName = "长江建设集团", CustomCity = "武汉", AreaId = area.ID, CustomPerson = [new() { PersonName = "王经理" }] }),
+                await Add("WTM_CUSTOM", new WTM_CUSTOM { CustomAllName = "汉江实业", CustomCity = "襄阳", AreaId = area.ID, CustomPerson = [new() { PersonName = "赵总" }] }));
+        }
+
+        /// <summary>在下拉框（或多选框）里选一项，框按页面（或 scope）中的顺序找</summary>
+        private void ChooseNth(int index, string item, Func<IElement> scope = null) => Act(() =>
+            ((scope?.Invoke().QuerySelectorAll(".dropdown") ?? Cut.FindAll(".dropdown")).Where(d => d.QuerySelector(".dropdown-menu") != null).ElementAt(index))
+                .QuerySelectorAll(".dropdown-item").First(i => i.TextContent.Trim() == item).Click());
+
+        /// <summary>在最后一个日期区间框里选定日期</summary>
+        private void SetRange(DateTime start, DateTime end)
+        {
+            var range = Cut.FindComponents<DateTimeRange>().Last();
+            var value = new DateTimeRangeValue { Start = start, End = end.AddDays(1).AddSeconds(-1) };
+            Cut.InvokeAsync(async () =>
+            {
+                await range.Instance.ValueChanged.InvokeAsync(value);
+                await (range.Instance.OnValueChanged?.Invoke(value) ?? Task.CompletedTask);
+            }).Wait();
+        }
+
+        [Fact]
+        public async Task Create_grid_saves_two_plans_that_show_in_the_list_and_the_calendar()
+        {
+            await AddCustoms();
+            var today = DateTime.Today;
+            Open<Plan.Create>();
+            foreach (var (user, custom, person, day, visitor) in new[] { ("张三", "长江建设集团", "王经理", today, "李四"), ("李四", "汉江实业", "赵总", today.AddDays(2), "张三") })
+            {
+                Act(() => Rows().Last().QuerySelector("button").Click());
+                ChooseNth(0, user, () => Rows().Last());
+                ChooseNth(1, custom, () => Rows().Last());
+                ChooseNth(2, person, () => Rows().Last());
+                SetRange(day, day);
+                ChooseNth(3, visitor, () => Rows().Last());
+                ClickRow("", "添加");
+                Row(custom + " - " + person);
+            }
+            Click("保存");
+            WaitFor("操作成功");
+            var plans = await Search<WTM_VISIT_PLAN_View>("WTM_VISIT_PLAN");
+            Assert.Equal(["李四", "张三"], plans.Select(p => p.VisitPersons));
+            Open<Plan.Index>();
+            Row("长江建设集团", with: "王经理");
+            Row("汉江实业", with: "赵总");
+            Open<Plan.Report>();
+            Act(() => Assert.Contains("长江建设集团", Cut.FindAll("td").Single(td => td.QuerySelector(".calendar-day")?.TextContent == today.Day.ToString() && !td.ClassList.Contains("prev")).TextContent));
+        }
+
+        [Fact]
+        public async Task Index_creates_edits_shows_and_deletes_a_plan()
+        {
+            await AddCustoms();
+            Open<Plan.Index>();
+            Click("新建");
+            Choose("客户", "长江建设集团");
+            ChooseNth(1, "王经理", () => Dialog);
+            SetRange(new DateTime(2026, 3, 2), new DateTime(2026, 3, 3));
+            ChooseNth(2, "李四", () => Dialog);
+            Choose("市场负责人", "张三");
+            Act(() => Dialog.QuerySelector("textarea").Change("介绍检测业务"));
+            Submit();
+            ClickRow("长江建设集团", "修改");
+            Act(() => Assert.Equal("介绍检测业务", Dialog.QuerySelector("textarea").GetAttribute("value") ?? Dialog.QuerySelector("textarea").TextContent));
+            Assert.Equal("王经理", Dialog.QuerySelectorAll("input.form-select")[1].GetAttribute("value"));
+            Act(() => Dialog.QuerySelector("textarea").Change("签订意向"));
+            Submit();
+            Act(() => Rows().Last().QuerySelector(".text-primary").Click());
+            Act(() => Assert.Contains("签订意向", Dialog.InnerHtml));
+            Assert.Contains("2026-03-02-2026-03-03", Dialog.InnerHtml);
+            Assert.Contains("王经理", Dialog.TextContent);
+            Assert.Contains("李四", Dialog.TextContent);
+            Assert.Empty(Dialog.QuerySelectorAll("input[type=file]"));
+            ClickRow("长江建设集团", "删除");
+            WaitForNo("长江建设集团");
+        }
+
+        [Fact]
+        public async Task Import_adds_plans_and_rejects_an_unknown_customer()
+        {
+            await AddCustoms();
+            Open<Plan.Import>();
+            ClickDialog("下载模板");
+            Act(() => Assert.Single(Downloads.Files));
+            Assert.Contains("拜访对象", Header(Downloads.Files[0].Data));
+            Upload("p.xlsx", Xlsx(["客户", "拜访对象", "拜访开始时间", "拜访目的"], ["汉江实业", "赵总", "2026-05-06", "回访"], ["黄河集团", "", "", "拜访"]));
+            Submit();
+            Act(() => Assert.DoesNotContain("display:none", Cut.Markup));
+            var plan = (await Search<WTM_VISIT_PLAN_View>("WTM_VISIT_PLAN")).Single();
+            Assert.Equal(("汉江实业", "赵总", new DateTime(2026, 5, 6)), (plan.CustomAllName_view, plan.PersonName_view, plan.VisitStartTime));
+        }
+    }
+}
