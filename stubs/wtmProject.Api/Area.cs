@@ -176,13 +176,14 @@ namespace wtmProject.Api
 
         private Func<IEnumerable<ComboSelectListItem>> LookupOf(string property) => Lookup?.Invoke(property) ?? store.LookupOf(property);
 
-        private static DataTable Table(IEnumerable<PropertyInfo> props)
+        /// <summary>以 Display 名为列的表；asText 时各列都存原文</summary>
+        private static DataTable Table(IEnumerable<PropertyInfo> props, bool asText = false)
         {
             var table = new DataTable();
             foreach (var p in props)
             {
                 var t = Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType;
-                table.Columns.Add(Store.DisplayName(p), t == typeof(decimal) || t == typeof(int) || t == typeof(DateTime) ? t : typeof(string));
+                table.Columns.Add(Store.DisplayName(p), !asText && (t == typeof(decimal) || t == typeof(int) || t == typeof(DateTime)) ? t : typeof(string));
             }
             return table;
         }
@@ -222,7 +223,7 @@ namespace wtmProject.Api
             }
             var props = ImportProps;
             var rows = new MemoryStream(file.FileData).Query(useHeaderRow: true).Cast<IDictionary<string, object>>().ToList();
-            var errorTable = Table(props);
+            var errorTable = Table(props, true);
             errorTable.Columns.Add("错误", typeof(string));
             var count = 0;
             foreach (var (row, index) in rows.Select((r, i) => (r, i + 2)))

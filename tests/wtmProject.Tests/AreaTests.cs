@@ -73,7 +73,7 @@ namespace wtmProject.Tests
             Assert.Equal(["片区编号", "片区名称"], Header(Downloads.Files[0].Data));
             Upload("a.xlsx", Xlsx(["片区编号", "片区名称"], ["A1", "华东"], ["A1", "重复"], ["A2", "华南"]));
             Submit();
-            Cut.WaitForAssertion(() => Assert.DoesNotContain("display:none", Dialog.InnerHtml));
+            WaitForErrorFile();
             ClickDialog("下载");
             Cut.WaitForAssertion(() => Assert.Equal(2, Downloads.Files.Count));
             Assert.Equal("第3行：片区编号已存在", Rows(Downloads.Files[1].Data).Single()["错误"]);

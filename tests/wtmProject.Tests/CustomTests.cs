@@ -97,7 +97,7 @@ namespace wtmProject.Tests
             Open<Custom.Import>();
             Upload("c.xlsx", Xlsx(["客户全称", "客户类别", "片区", "上级单位"], ["汉江实业", "企业", "华中", "长江建设集团"], ["湘江实业", "政府", "华北", ""]));
             Submit();
-            Cut.WaitForAssertion(() => Assert.DoesNotContain("display:none", Cut.Markup));
+            WaitForErrorFile();
             var imported = (await Search<WTM_CUSTOM_View>("WTM_CUSTOM")).Single(c => c.CustomAllName == "汉江实业");
             Assert.Equal((CustomClassEnum.Enterprise, "华中", "长江建设集团"), (imported.CustomClass.Value, imported.AreaName_view, imported.ParentName_view));
             Assert.Equal(2, (await Search<WTM_CUSTOM>("WTM_CUSTOM")).Count);

@@ -38,7 +38,7 @@ namespace wtmProject.Tests
             Assert.Equal(["外出人", "城市", "开始时间", "结束时间", "外出类型", "客户", "项目", "备注"], Header(Downloads.Files[0].Data));
             Upload("o.xlsx", Xlsx(["外出人", "城市", "外出类型", "项目"], ["张三", "武汉", "拜访", "工程质量服务"], ["王五", "南京", "出差", ""]));
             Submit();
-            Cut.WaitForAssertion(() => Assert.DoesNotContain("display:none", Dialog.InnerHtml));
+            WaitForErrorFile();
             ClickDialog("下载");
             Cut.WaitForAssertion(() => Assert.Equal(2, Downloads.Files.Count));
             Assert.Equal("第3行：外出人“王五”无法识别", Rows(Downloads.Files[1].Data).Single()["错误"]);

@@ -122,12 +122,31 @@ namespace wtmProject.Tests
         private IEnumerable<IElement> Buttons(string text, IElement scope) =>
             (scope?.QuerySelectorAll("button, .dropdown-item, .tabs-item") ?? Cut.FindAll("button, .dropdown-item, .tabs-item")).Where(b => b.TextContent.Trim() == text);
 
+        /// <summary>等导入出错后“下载错误文件”的按钮显示出来</summary>
+        protected void WaitForErrorFile() => Act(() =>
+        {
+            for (var e = Buttons("下载", Dialog).Last(); e != null; e = e.ParentElement)
+            {
+                Assert.DoesNotContain("display:none", e.GetAttribute("style") ?? "");
+            }
+        });
+
         /// <summary>按标签填写输入框（弹窗打开时在弹窗里找）；给了 was 时先等输入框显示出原值</summary>
         protected void Fill(string label, string value, string was = null) => Act(() =>
         {
             Assert.Equal(was ?? Input(label).GetAttribute("value") ?? "", Input(label).GetAttribute("value") ?? "");
             Input(label).Change(value);
         });
+
+        /// <summary>像用户一样逐字输入（触发 oninput 和 onchange）</summary>
+        protected void Type(string label, string value)
+        {
+            Act(() => Input(label).Input(value));
+            Act(() => Input(label).Change(value));
+        }
+
+        /// <summary>按标签找到的输入框的值</summary>
+        protected string Value(string label) => Input(label).GetAttribute("value");
 
         private IElement Input(string label)
         {

@@ -101,7 +101,7 @@ namespace wtmProject.Tests
             Assert.Contains("拜访对象", Header(Downloads.Files[0].Data));
             Upload("p.xlsx", Xlsx(["客户", "拜访对象", "拜访开始时间", "拜访目的"], ["汉江实业", "赵总", "2026-05-06", "回访"], ["黄河集团", "", "", "拜访"]));
             Submit();
-            Act(() => Assert.DoesNotContain("display:none", Cut.Markup));
+            WaitForErrorFile();
             var plan = (await Search<WTM_VISIT_PLAN_View>("WTM_VISIT_PLAN")).Single();
             Assert.Equal(("汉江实业", "赵总", new DateTime(2026, 5, 6)), (plan.CustomAllName_view, plan.PersonName_view, plan.VisitStartTime));
         }
