@@ -19,11 +19,11 @@ namespace wtmProject.Tests
             Click("搜索");
             WaitForNo("西北");
             Click("导出");
-            Cut.WaitForAssertion(() => Assert.Single(Downloads.Files));
+            Act(() => Assert.Single(Downloads.Files));
             Assert.Equal(["华东", "华南"], Rows(Downloads.Files[0].Data).Select(r => r["片区名称"]));
             Check("华南");
             Click("导出");
-            Cut.WaitForAssertion(() => Assert.Equal(2, Downloads.Files.Count));
+            Act(() => Assert.Equal(2, Downloads.Files.Count));
             Assert.Equal(["华南"], Rows(Downloads.Files[1].Data).Select(r => r["片区名称"]));
             Click("批量删除");
             WaitForNo("华南");
@@ -46,7 +46,8 @@ namespace wtmProject.Tests
             Submit();
             WaitFor("华东区");
             ClickRow("华东区", "详细");
-            Cut.WaitForAssertion(() => Assert.Contains("华东区", Dialog.TextContent));
+            WaitForDialog("详细");
+            Act(() => Assert.Contains("华东区", Dialog.TextContent));
             Assert.Single(await Get<object[]>("/api/WTM_AREA/GetWTM_AREAs"));
         }
 
@@ -60,7 +61,7 @@ namespace wtmProject.Tests
             Open<Area.Create>();
             Fill("片区编号", "A1");
             Submit();
-            Cut.WaitForAssertion(() => Assert.Contains("is-invalid", Cut.Find("input").ClassName));
+            Act(() => Assert.Contains("is-invalid", Cut.Find("input").ClassName));
         }
 
         [Fact]
@@ -69,13 +70,13 @@ namespace wtmProject.Tests
             Open<Area.Index>();
             Click("导入");
             ClickDialog("下载模板");
-            Cut.WaitForAssertion(() => Assert.Single(Downloads.Files));
+            Act(() => Assert.Single(Downloads.Files));
             Assert.Equal(["片区编号", "片区名称"], Header(Downloads.Files[0].Data));
             Upload("a.xlsx", Xlsx(["片区编号", "片区名称"], ["A1", "华东"], ["A1", "重复"], ["A2", "华南"]));
             Submit();
             WaitForErrorFile();
             ClickDialog("下载");
-            Cut.WaitForAssertion(() => Assert.Equal(2, Downloads.Files.Count));
+            Act(() => Assert.Equal(2, Downloads.Files.Count));
             Assert.Equal("第3行：片区编号已存在", Rows(Downloads.Files[1].Data).Single()["错误"]);
             ClickDialog("关闭");
             Row("华南");

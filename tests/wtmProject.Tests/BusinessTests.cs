@@ -51,6 +51,7 @@ namespace wtmProject.Tests
             Fill("商机名称", "质检二期", was: "质检一期");
             Submit();
             ClickRow("质检二期", "详细");
+            WaitForDialog("详细");
             Act(() => Assert.Contains("预签单", Dialog.TextContent));
             Assert.Contains("张三", Dialog.TextContent);
         }
@@ -64,7 +65,7 @@ namespace wtmProject.Tests
             Choose("客户", "长江建设集团");
             Choose("拜访对象", "王经理");
             Fill("商机名称", "检测服务");
-            Act(() => Dialog.QuerySelector("textarea").Change("需要年度检测"));
+            Do(() => Dialog.QuerySelector("textarea"), e => e.Change("需要年度检测"));
             Submit();
             Act(() => Assert.EndsWith("/_Admin/WTM_BUSINESS", Services.GetRequiredService<NavigationManager>().Uri));
             var lead = (await Search<WTM_BUSINESS_View>("WTM_BUSINESS")).Single();
@@ -79,6 +80,7 @@ namespace wtmProject.Tests
             Open<Custom.Report>(p => p.Add(x => x.id, custom.ID.ToString()));
             Click("商机信息");
             ClickRow("质检一期", "详细");
+            WaitForDialog("详细");
             Act(() => Assert.Contains("已报价", Dialog.InnerHtml));
         }
     }

@@ -25,6 +25,7 @@ namespace wtmProject.Tests
             Fill("合同名称", "检测合同二期", was: "检测合同");
             Submit();
             ClickRow("检测合同二期", "详细");
+            WaitForDialog("详细");
             Act(() => Assert.Contains("HT-01", Dialog.TextContent));
             Assert.Contains("长江建设集团", Dialog.TextContent);
         }

@@ -50,8 +50,9 @@ namespace wtmProject.Tests
             Row("检测合同", with: "华中");
             Act(() => Assert.Equal(["106000", "100000"], Cut.FindAll("tfoot td div").Skip(2).Select(d => d.TextContent)));
             ClickRow("检测合同", "详细");
+            WaitForDialog("详细");
             Act(() => Assert.Contains("合同扫描件.pdf", Dialog.TextContent));
-            Act(() => Dialog.QuerySelectorAll("a").First(a => a.TextContent == "合同扫描件.pdf").Click());
+            Do(() => Dialog.QuerySelectorAll("a").First(a => a.TextContent == "合同扫描件.pdf"), e => e.Click());
             Act(() => Assert.Equal("合同扫描件.pdf", Assert.Single(Downloads.Files).Name));
             Assert.Equal([1, 2, 3], Downloads.Files[0].Data);
         }

@@ -25,9 +25,9 @@ namespace wtmProject.Tests
         private void AddContact(string name, string phone)
         {
             ClickDialog("新建");
-            Act(() => Dialog.QuerySelectorAll("tbody tr").Last().QuerySelectorAll("input.form-control")[0].Change(name));
-            Act(() => Dialog.QuerySelectorAll("tbody tr").Last().QuerySelectorAll("input.form-control")[1].Change(phone));
-            Act(() => Dialog.QuerySelectorAll("tbody tr").Last().QuerySelectorAll("button").First(b => b.TextContent.Trim() == "保存").Click());
+            Do(() => Dialog.QuerySelectorAll("tbody tr").Last().QuerySelectorAll("input.form-control")[0], e => e.Change(name));
+            Do(() => Dialog.QuerySelectorAll("tbody tr").Last().QuerySelectorAll("input.form-control")[1], e => e.Change(phone));
+            Do(() => Dialog.QuerySelectorAll("tbody tr").Last().QuerySelectorAll("button").First(b => b.TextContent.Trim() == "保存"), e => e.Click());
         }
 
         [Fact]

@@ -18,7 +18,8 @@ namespace wtmProject.Tests
             Fill("客户名称", "长江控股", was: "长江集团");
             Submit();
             ClickRow("长江控股", "详细");
-            Cut.WaitForAssertion(() => Assert.Contains("C1", Dialog.TextContent));
+            WaitForDialog("详细");
+            Act(() => Assert.Contains("C1", Dialog.TextContent));
             ClickRow("长江控股", "删除");
             WaitForNo("长江控股");
         }

@@ -24,7 +24,8 @@ namespace wtmProject.Tests
             Fill("城市", "宜昌", was: "武汉");
             Submit();
             ClickRow("宜昌", "详细");
-            Cut.WaitForAssertion(() => Assert.Contains("工程质量服务", Dialog.TextContent));
+            WaitForDialog("详细");
+            Act(() => Assert.Contains("工程质量服务", Dialog.TextContent));
             Assert.Contains("张三", Dialog.TextContent);
         }
 
@@ -34,13 +35,13 @@ namespace wtmProject.Tests
             Open<OutRecord.Index>();
             Click("导入");
             ClickDialog("下载模板");
-            Cut.WaitForAssertion(() => Assert.Single(Downloads.Files));
+            Act(() => Assert.Single(Downloads.Files));
             Assert.Equal(["外出人", "城市", "开始时间", "结束时间", "外出类型", "客户", "项目", "备注"], Header(Downloads.Files[0].Data));
             Upload("o.xlsx", Xlsx(["外出人", "城市", "外出类型", "项目"], ["张三", "武汉", "拜访", "工程质量服务"], ["王五", "南京", "出差", ""]));
             Submit();
             WaitForErrorFile();
             ClickDialog("下载");
-            Cut.WaitForAssertion(() => Assert.Equal(2, Downloads.Files.Count));
+            Act(() => Assert.Equal(2, Downloads.Files.Count));
             Assert.Equal("第3行：外出人“王五”无法识别", Rows(Downloads.Files[1].Data).Single()["错误"]);
             var saved = Assert.Single(await Search<FrameworkOutRecord>("_FrameworkOutRecord"));
             Assert.Equal(OutRecordTypeEnum.Visit, saved.OutRecordType);

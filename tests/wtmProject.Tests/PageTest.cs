@@ -91,10 +91,13 @@ namespace wtmProject.Tests
         protected void WaitFor(string text) => Act(() => Assert.Contains(text, Cut.Markup));
 
         /// <summary>等列表里不再有含该文字的行</summary>
-        protected void WaitForNo(string text) => Cut.WaitForAssertion(() => Assert.DoesNotContain(Rows(), r => r.TextContent.Contains(text)));
+        protected void WaitForNo(string text) => Act(() => Assert.DoesNotContain(Rows(), r => r.TextContent.Contains(text)));
 
         /// <summary>最后打开的弹窗</summary>
         protected IElement Dialog => Cut.FindAll(".modal.show .modal-dialog").LastOrDefault();
+
+        /// <summary>等标题为 title 的弹窗打开</summary>
+        protected void WaitForDialog(string title) => Act(() => Assert.Equal(title, Dialog.QuerySelector(".modal-title").TextContent.Trim()));
 
         /// <summary>列表中含有该文字（以及 with）的一行，等它出现</summary>
         protected IElement Row(string text, string with = "")
@@ -107,17 +110,37 @@ namespace wtmProject.Tests
 
         protected IEnumerable<IElement> Rows() => Cut.FindAll("table.table > tbody > tr");
 
-        /// <summary>做一次页面操作；页面正在重新渲染时（事件已失效）重试</summary>
-        protected void Act(Action action) => Cut.WaitForAssertion(action);
+        /// <summary>等检查通过：每次渲染后、至少每半秒查一次，最多十秒（检查不可改动页面）</summary>
+        protected void Act(Action check)
+        {
+            for (var end = DateTime.Now.AddSeconds(10); ; )
+            {
+                try
+                {
+                    Cut.WaitForAssertion(check, TimeSpan.FromMilliseconds(500));
+                    return;
+                }
+                catch (Bunit.Extensions.WaitForHelpers.WaitForFailedException) when (DateTime.Now < end)
+                {
+                }
+            }
+        }
+
+        /// <summary>等 find 找得到元素，再在渲染线程上重新找到它并操作，其间页面不会变</summary>
+        protected void Do(Func<IElement> find, Action<IElement> action)
+        {
+            Act(() => Assert.NotNull(find()));
+            Cut.InvokeAsync(() => action(find())).GetAwaiter().GetResult();
+        }
 
         /// <summary>点文字为 text 的最后一个按钮</summary>
-        protected void Click(string text) => Act(() => Buttons(text, null).Last().Click());
+        protected void Click(string text) => Do(() => Buttons(text, null).Last(), e => e.Click());
 
         /// <summary>点列表中含有 row 的那一行里的按钮</summary>
-        protected void ClickRow(string row, string text) => Act(() => Buttons(text, FindRow(row)).Last().Click());
+        protected void ClickRow(string row, string text) => Do(() => Buttons(text, FindRow(row)).Last(), e => e.Click());
 
         /// <summary>点最后打开的弹窗里的按钮</summary>
-        protected void ClickDialog(string text) => Act(() => Buttons(text, Dialog).Last().Click());
+        protected void ClickDialog(string text) => Do(() => Buttons(text, Dialog).Last(), e => e.Click());
 
         private IEnumerable<IElement> Buttons(string text, IElement scope) =>
             (scope?.QuerySelectorAll("button, .dropdown-item, .tabs-item") ?? Cut.FindAll("button, .dropdown-item, .tabs-item")).Where(b => b.TextContent.Trim() == text);
@@ -132,17 +155,17 @@ namespace wtmProject.Tests
         });
 
         /// <summary>按标签填写输入框（弹窗打开时在弹窗里找）；给了 was 时先等输入框显示出原值</summary>
-        protected void Fill(string label, string value, string was = null) => Act(() =>
+        protected void Fill(string label, string value, string was = null)
         {
-            Assert.Equal(was ?? Input(label).GetAttribute("value") ?? "", Input(label).GetAttribute("value") ?? "");
-            Input(label).Change(value);
-        });
+            Act(() => Assert.Equal(was ?? Value(label) ?? "", Value(label) ?? ""));
+            Do(() => Input(label), e => e.Change(value));
+        }
 
         /// <summary>像用户一样逐字输入（触发 oninput 和 onchange）</summary>
         protected void Type(string label, string value)
         {
-            Act(() => Input(label).Input(value));
-            Act(() => Input(label).Change(value));
+            Do(() => Input(label), e => e.Input(value));
+            Do(() => Input(label), e => e.Change(value));
         }
 
         /// <summary>按标签找到的输入框的值</summary>
@@ -155,17 +178,17 @@ namespace wtmProject.Tests
         }
 
         /// <summary>在下拉框（按标签找）里选一项</summary>
-        protected void Choose(string label, string item) => Act(() => Input(label).Closest(".dropdown").QuerySelectorAll(".dropdown-item").First(i => i.TextContent.Trim() == item).Click());
+        protected void Choose(string label, string item) => Do(() => Input(label).Closest(".dropdown").QuerySelectorAll(".dropdown-item").First(i => i.TextContent.Trim() == item), e => e.Click());
 
-        protected void Submit() => Act(() => (Dialog?.QuerySelector("form") ?? Cut.Find("form")).Submit());
+        protected void Submit() => Do(() => Dialog?.QuerySelector("form") ?? Cut.Find("form"), e => e.Submit());
 
         /// <summary>勾选列表中含有该文字的行</summary>
-        protected void Check(string text) => Act(() => FindRow(text).QuerySelector("input[type=checkbox]").Click());
+        protected void Check(string text) => Do(() => FindRow(text).QuerySelector("input[type=checkbox]"), e => e.Click());
 
         /// <summary>在最后一个上传框上传文件</summary>
         protected void Upload(string name, byte[] data)
         {
-            Cut.WaitForAssertion(() => Assert.NotEmpty(Cut.FindComponents<InputFile>()));
+            Act(() => Assert.NotEmpty(Cut.FindComponents<InputFile>()));
             Cut.FindComponents<InputFile>().Last().UploadFiles(InputFileContent.CreateFromBinary(data, name));
         }
 

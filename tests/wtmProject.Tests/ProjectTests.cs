@@ -20,7 +20,8 @@ namespace wtmProject.Tests
             Fill("项目名称", "智慧城市", was: "智慧交通");
             Submit();
             ClickRow("智慧城市", "详细");
-            Cut.WaitForAssertion(() => Assert.Contains("P3", Dialog.TextContent));
+            WaitForDialog("详细");
+            Act(() => Assert.Contains("P3", Dialog.TextContent));
             ClickRow("智慧城市", "删除");
             WaitForNo("智慧城市");
         }

@@ -19,9 +19,9 @@ namespace wtmProject.Tests
         }
 
         /// <summary>在下拉框（或多选框）里选一项，框按页面（或 scope）中的顺序找</summary>
-        private void ChooseNth(int index, string item, Func<IElement> scope = null) => Act(() =>
+        private void ChooseNth(int index, string item, Func<IElement> scope = null) => Do(() =>
             ((scope?.Invoke().QuerySelectorAll(".dropdown") ?? Cut.FindAll(".dropdown")).Where(d => d.QuerySelector(".dropdown-menu") != null).ElementAt(index))
-                .QuerySelectorAll(".dropdown-item").First(i => i.TextContent.Trim() == item).Click());
+                .QuerySelectorAll(".dropdown-item").First(i => i.TextContent.Trim() == item), e => e.Click());
 
         /// <summary>在最后一个日期区间框里选定日期</summary>
         private void SetRange(DateTime start, DateTime end)
@@ -43,7 +43,7 @@ namespace wtmProject.Tests
             Open<Plan.Create>();
             foreach (var (user, custom, person, day, visitor) in new[] { ("张三", "长江建设集团", "王经理", today, "李四"), ("李四", "汉江实业", "赵总", today.AddDays(2), "张三") })
             {
-                Act(() => Rows().Last().QuerySelector("button").Click());
+                Do(() => Rows().Last().QuerySelector("button"), e => e.Click());
                 ChooseNth(0, user, () => Rows().Last());
                 ChooseNth(1, custom, () => Rows().Last());
                 ChooseNth(2, person, () => Rows().Last());
@@ -74,14 +74,15 @@ namespace wtmProject.Tests
             SetRange(new DateTime(2026, 3, 2), new DateTime(2026, 3, 3));
             ChooseNth(2, "李四", () => Dialog);
             Choose("市场负责人", "张三");
-            Act(() => Dialog.QuerySelector("textarea").Change("介绍检测业务"));
+            Do(() => Dialog.QuerySelector("textarea"), e => e.Change("介绍检测业务"));
             Submit();
             ClickRow("长江建设集团", "修改");
             Act(() => Assert.Equal("介绍检测业务", Dialog.QuerySelector("textarea").GetAttribute("value") ?? Dialog.QuerySelector("textarea").TextContent));
             Assert.Equal("王经理", Dialog.QuerySelectorAll("input.form-select")[1].GetAttribute("value"));
-            Act(() => Dialog.QuerySelector("textarea").Change("签订意向"));
+            Do(() => Dialog.QuerySelector("textarea"), e => e.Change("签订意向"));
             Submit();
-            Act(() => Rows().Last().QuerySelector(".text-primary").Click());
+            Do(() => Rows().Last().QuerySelector(".text-primary"), e => e.Click());
+            WaitForDialog("详细");
             Act(() => Assert.Contains("签订意向", Dialog.InnerHtml));
             Assert.Contains("2026-03-02-2026-03-03", Dialog.InnerHtml);
             Assert.Contains("王经理", Dialog.TextContent);
