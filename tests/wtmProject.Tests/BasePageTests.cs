@@ -25,6 +25,19 @@ namespace wtmProject.Tests
         }
     }
 
+    public class WorkFlowTests : PageTest
+    {
+        [Fact]
+        public async Task The_workflow_frame_opens_the_stand_in_with_the_users_token()
+        {
+            Open<Shared.Pages._Admin.WorkFlow.Index>();
+            var src = Cut.Find("iframe").GetAttribute("src");
+            var token = (await Get<WalkingTec.Mvvm.Core.LoginUserInfo>(WtmBlazorUtils.ApiClient.LoginUrl)).RemoteToken;
+            Assert.Equal("/_workflow/inner?access_token=" + token, src);
+            Assert.Contains("收到的令牌：" + token, await Api.GetStringAsync(src));
+        }
+    }
+
     public class RefusedActionTests : PageTest
     {
         public RefusedActionTests() : base(new() { ["DeniedActions:0"] = "/api/WTM_AREA/Add" }) { }

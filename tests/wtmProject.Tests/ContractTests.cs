@@ -61,12 +61,15 @@ namespace wtmProject.Tests
         public async Task Index_edits_exports_and_deletes_contracts()
         {
             var custom = await AddCustom();
-            await Add("WTM_CONTRACT", new WTM_CONTRACT { CustomId = custom.ID, ContractCode = "HT-01", ContractName = "检测合同", ContractAmount = 1000 });
+            await Add("WTM_CONTRACT", new WTM_CONTRACT { CustomId = custom.ID, ContractCode = "HT-01", ContractName = "检测合同", ContractAmount = 1000, SignDate = new DateTime(2026, 3, 5, 14, 30, 0) });
             Open<Contract.Index>();
             ClickRow("检测合同", "修改");
             Fill("合同名称", "检测合同二期", was: "检测合同");
             Submit();
-            Row("检测合同二期");
+            ClickRow("检测合同二期", "详细");
+            WaitForDialog("详细");
+            Act(() => Assert.Contains(">长江建设集团<", Dialog.InnerHtml));
+            Assert.Contains(">2026-03-05<", Dialog.InnerHtml);
             Click("导出");
             Act(() => Assert.Single(Downloads.Files));
             Assert.Equal("长江建设集团", Rows(Downloads.Files[0].Data).Single()["客户名称"]);

@@ -68,6 +68,7 @@ namespace wtmProject.Tests
         {
             var custom = await AddCustom();
             Open<Pages.Index>();
+            Assert.Contains("新增拜访计划", Cut.Find("a[href='/_Admin/WTM_VISIT_PLAN/Create']").TextContent);
             Click("快捷查询");
             WaitFor("无效的客户名称");
             Choose("客户全称：", "长江建设集团");
