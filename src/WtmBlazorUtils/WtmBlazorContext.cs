@@ -75,7 +75,7 @@ namespace WtmBlazorUtils
         public async Task<ApiResult<T>> CallAPI<T>(string url, int? timeout = null, string proxy = null) where T : class
         {
             var res = await Send(url, HttpMethodEnum.GET, null, timeout);
-            var rv = new ApiResult<T> { StatusCode = res.StatusCode };
+            var rv = new ApiResult<T>();
             if (res.IsSuccessStatusCode)
             {
                 rv.Data = typeof(T) == typeof(string) ? (T)(object)await res.Content.ReadAsStringAsync() : await res.Content.ReadFromJsonAsync<T>(JsonOptions);

@@ -68,7 +68,6 @@ namespace WalkingTec.Mvvm.Core
     public class ApiResult<T>
     {
         public T Data { get; set; }
-        public System.Net.HttpStatusCode StatusCode { get; set; }
     }
 
     public class DateRange
@@ -79,9 +78,6 @@ namespace WalkingTec.Mvvm.Core
 
     public class LoginUserInfo
     {
-        public Guid UserId { get; set; }
-        public string ITCode { get; set; }
-        public string Name { get; set; }
         public string RemoteToken { get; set; }
         public List<SimpleRole> Roles { get; set; } = new();
         /// <summary>授予的操作地址，IsAccessable 据此判断</summary>

@@ -25,9 +25,6 @@ app.MapGet("/api/_account/LoginUser", () =>
     var denied = app.Configuration.GetSection("DeniedActions").Get<string[]>() ?? [];
     return new LoginUserInfo
     {
-        UserId = user.ID,
-        ITCode = user.ITCode,
-        Name = user.Name,
         RemoteToken = token,
         Roles = { new SimpleRole { RoleName = user.Role } },
         Actions = Registry.Names.SelectMany(n => new[] { "Add", "Edit", "BatchDelete", "Import", "ExportExcel", "{id}" }.Select(a => $"/api/{n}/{a}"))
