@@ -14,10 +14,9 @@ namespace wtmProject.Tests
     {
         private async Task<WTM_CONTRACT> AddContract()
         {
-            var area = await Add("WTM_AREA", new WTM_AREA { AreaCode = "A1", AreaName = "华中" });
-            var custom = await Add("WTM_CUSTOM", new WTM_CUSTOM { CustomAllName = "长江建设集团", AreaId = area.ID });
+            var custom = await AddCustom();
             var project = (await Search<WTM_PROJECT>("WTM_PROJECT")).First();
-            return await Add("WTM_CONTRACT", new WTM_CONTRACT { CustomId = custom.ID, AreaId = area.ID, ProjectId = project.ID, ContractCode = "HT-01", ContractName = "检测合同", ContractAmount = 90000 });
+            return await Add("WTM_CONTRACT", new WTM_CONTRACT { CustomId = custom.ID, AreaId = custom.AreaId, ProjectId = project.ID, ContractCode = "HT-01", ContractName = "检测合同", ContractAmount = 90000 });
         }
 
         private void SetDate(DateTime date) => Cut.InvokeAsync(() => Cut.FindComponents<DateTimePicker<DateTime?>>().Last().Instance.ValueChanged.InvokeAsync(date)).Wait();

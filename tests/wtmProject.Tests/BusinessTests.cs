@@ -12,12 +12,6 @@ namespace wtmProject.Tests
 {
     public class BusinessTests : PageTest
     {
-        private async Task<WTM_CUSTOM> AddCustom()
-        {
-            var area = await Add("WTM_AREA", new WTM_AREA { AreaCode = "A1", AreaName = "华中" });
-            return await Add("WTM_CUSTOM", new WTM_CUSTOM { CustomAllName = "长江建设集团", AreaId = area.ID, CustomPerson = [new() { PersonName = "王经理" }] });
-        }
-
         [Fact]
         public async Task Index_searches_by_stage_and_exports()
         {

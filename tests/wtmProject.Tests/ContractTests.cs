@@ -8,12 +8,6 @@ namespace wtmProject.Tests
 {
     public class ContractTests : PageTest
     {
-        private async Task<WTM_CUSTOM> AddCustom()
-        {
-            var area = await Add("WTM_AREA", new WTM_AREA { AreaCode = "A1", AreaName = "华中" });
-            return await Add("WTM_CUSTOM", new WTM_CUSTOM { CustomAllName = "长江建设集团", AreaId = area.ID, CustomClass = CustomClassEnum.Enterprise, CustomPerson = [new() { PersonName = "王经理" }] });
-        }
-
         /// <summary>毛利率：工程质量服务按 (总额-成本)/总额，水运试验检测按扣除第三方成本（含税）后计，其余按不含税总额计</summary>
         [Theory]
         [InlineData("工程质量服务", "100000", "30000", "", "70.0%")]

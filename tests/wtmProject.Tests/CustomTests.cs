@@ -11,17 +11,6 @@ namespace wtmProject.Tests
 {
     public class CustomTests : PageTest
     {
-        private async Task<WTM_CUSTOM> AddCustom()
-        {
-            var area = await Add("WTM_AREA", new WTM_AREA { AreaCode = "A1", AreaName = "华中" });
-            return await Add("WTM_CUSTOM", new WTM_CUSTOM
-            {
-                CustomAllName = "长江建设集团",
-                AreaId = area.ID,
-                CustomPerson = [new() { PersonName = "王经理", PersonPhone = "13800000001" }, new() { PersonName = "李工" }]
-            });
-        }
-
         private void AddContact(string name, string phone)
         {
             ClickDialog("新建");

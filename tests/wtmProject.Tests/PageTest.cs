@@ -79,6 +79,20 @@ namespace wtmProject.Tests
             return await res.Content.ReadFromJsonAsync<T>(ApiClient.JsonOptions);
         }
 
+        /// <summary>片区“华中”里的客户“长江建设集团”（企业，武汉），联系人王经理和李工</summary>
+        protected async Task<wtmProject.Model.WTM_CUSTOM> AddCustom()
+        {
+            var area = await Add("WTM_AREA", new wtmProject.Model.WTM_AREA { AreaCode = "A1", AreaName = "华中" });
+            return await Add("WTM_CUSTOM", new wtmProject.Model.WTM_CUSTOM
+            {
+                CustomAllName = "长江建设集团",
+                CustomClass = wtmProject.Model.CustomClassEnum.Enterprise,
+                CustomCity = "武汉",
+                AreaId = area.ID,
+                CustomPerson = [new() { PersonName = "王经理", PersonPhone = "13800000001" }, new() { PersonName = "李工" }]
+            });
+        }
+
         /// <summary>查询一张表的全部行</summary>
         protected async Task<List<T>> Search<T>(string area, object searcher = null)
         {

@@ -11,11 +11,11 @@ namespace wtmProject.Tests
 {
     public class VisitPlanTests : PageTest
     {
-        private async Task<(WTM_CUSTOM, WTM_CUSTOM)> AddCustoms()
+        /// <summary>客户长江建设集团（王经理）和汉江实业（赵总）</summary>
+        private async Task AddCustoms()
         {
-            var area = await Add("WTM_AREA", new WTM_AREA { AreaCode = "A1", AreaName = "华中" });
-            return (await Add("WTM_CUSTOM", new WTM_CUSTOM { CustomAllName = "长江建设集团", CustomCity = "武汉", AreaId = area.ID, CustomPerson = [new() { PersonName = "王经理" }] }),
-                await Add("WTM_CUSTOM", new WTM_CUSTOM { CustomAllName = "汉江实业", CustomCity = "襄阳", AreaId = area.ID, CustomPerson = [new() { PersonName = "赵总" }] }));
+            var custom = await AddCustom();
+            await Add("WTM_CUSTOM", new WTM_CUSTOM { CustomAllName = "汉江实业", CustomCity = "襄阳", AreaId = custom.AreaId, CustomPerson = [new() { PersonName = "赵总" }] });
         }
 
         /// <summary>在下拉框（或多选框）里选一项，框按页面（或 scope）中的顺序找</summary>
