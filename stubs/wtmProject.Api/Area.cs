@@ -62,11 +62,7 @@ namespace wtmProject.Api
 
         public TV ToView(TE e)
         {
-            var v = new TV();
-            foreach (var p in typeof(TE).GetProperties().Where(p => p.CanWrite))
-            {
-                p.SetValue(v, p.GetValue(e));
-            }
+            var v = Store.Copy(e, new TV());
             Complete(v);
             return v;
         }
@@ -207,11 +203,13 @@ namespace wtmProject.Api
             return Excel(table, Name + ".xlsx");
         }
 
-        private static IResult Excel(DataTable table, string fileName)
+        private static IResult Excel(DataTable table, string fileName) => Results.File(Bytes(table), Xlsx, fileName);
+
+        private static byte[] Bytes(DataTable table)
         {
             var stream = new MemoryStream();
             stream.SaveAs(table);
-            return Results.File(stream.ToArray(), Xlsx, fileName);
+            return stream.ToArray();
         }
 
         /// <summary>导入上传的表格：好的行加入，有错的行写进错误文件并以 400 返回其 id</summary>
@@ -261,10 +259,7 @@ namespace wtmProject.Api
             {
                 return Results.Text(count.ToString());
             }
-            var errorFile = new FileAttachment { ID = Guid.NewGuid(), FileName = Name + "导入错误.xlsx" };
-            var stream = new MemoryStream();
-            stream.SaveAs(errorTable);
-            errorFile.FileData = stream.ToArray();
+            var errorFile = new FileAttachment { ID = Guid.NewGuid(), FileName = Name + "导入错误.xlsx", FileData = Bytes(errorTable) };
             store.Files[errorFile.ID] = errorFile;
             return Results.BadRequest(new ErrorObj { Form = { ["Entity.ErrorFileId"] = errorFile.ID.ToString() }, Message = { $"成功导入 {count} 行，{errorTable.Rows.Count} 行有错误" } });
         }

@@ -149,11 +149,7 @@ namespace wtmProject.Api
 
         private static T Copy<T>(T e, Action<T> change) where T : new()
         {
-            var rv = new T();
-            foreach (var p in typeof(T).GetProperties().Where(p => p.CanWrite))
-            {
-                p.SetValue(rv, p.GetValue(e));
-            }
+            var rv = Store.Copy(e, new T());
             change(rv);
             return rv;
         }

@@ -78,6 +78,16 @@ namespace wtmProject.Api
 
         public string UserName(Guid? id) => Users.FirstOrDefault(x => x.ID == id)?.Name;
 
+        /// <summary>把 source 的各属性（按 TSource 的声明）抄到 target 上</summary>
+        public static TTarget Copy<TSource, TTarget>(TSource source, TTarget target) where TTarget : TSource
+        {
+            foreach (var p in typeof(TSource).GetProperties().Where(p => p.CanWrite))
+            {
+                p.SetValue(target, p.GetValue(source));
+            }
+            return target;
+        }
+
         /// <summary>属性上 Display 的名字，枚举值亦然</summary>
         public static string DisplayName(MemberInfo member) => member.GetCustomAttribute<DisplayAttribute>()?.Name ?? member.Name;
 
