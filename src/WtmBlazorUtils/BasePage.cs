@@ -52,7 +52,7 @@ namespace WtmBlazorUtils
                 }
                 if (err.Message.Count > 0 || err.Form.Count == 0)
                 {
-                    await WtmBlazor.Toast.Error(Localizer["Sys.Error"], err.GetFirstError());
+                    await WtmBlazor.ShowError(err);
                 }
             }
             return false;
@@ -77,7 +77,7 @@ namespace WtmBlazorUtils
             }
             else
             {
-                await WtmBlazor.Toast.Error(Localizer["Sys.Error"], err.GetFirstError());
+                await WtmBlazor.ShowError(err);
             }
             return false;
         }
@@ -95,7 +95,7 @@ namespace WtmBlazorUtils
             var res = await WtmBlazor.Api.Send(url, HttpMethodEnum.POST, searcher);
             if (!res.IsSuccessStatusCode)
             {
-                await WtmBlazor.Toast.Error(Localizer["Sys.Error"], (await ApiClient.ReadError(res)).GetFirstError());
+                await WtmBlazor.ShowError(await ApiClient.ReadError(res));
                 return new QueryData<T> { Items = new List<T>() };
             }
             var rv = await JsonSerializer.DeserializeAsync<SearchResult<T>>(await res.Content.ReadAsStreamAsync(), ApiClient.JsonOptions);

@@ -26,13 +26,16 @@ namespace WtmBlazorUtils
             downloadService = download;
         }
 
+        /// <summary>提示后端答复的第一条错误</summary>
+        public Task ShowError(ErrorObj err) => Toast.Error(Localizer["Sys.Error"], err.GetFirstError());
+
         /// <summary>从后端取文件，交给浏览器下载</summary>
         public async Task Download(string url, object data, HttpMethodEnum method = HttpMethodEnum.POST)
         {
             var res = await Api.Send(url, method, data);
             if (!res.IsSuccessStatusCode)
             {
-                await Toast.Error(Localizer["Sys.Error"], (await ApiClient.ReadError(res)).GetFirstError());
+                await ShowError(await ApiClient.ReadError(res));
                 return;
             }
             var name = res.Content.Headers.ContentDisposition?.FileNameStar ?? res.Content.Headers.ContentDisposition?.FileName?.Trim('"') ?? "download";
