@@ -139,6 +139,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BILLING_LIST
             __builder.AddAttribute(80, "ShowToolbar", true);
             __builder.AddAttribute(81, "IsMultipleSelect", true);
             __builder.AddAttribute(82, "ShowExtendButtons", true);
+            __builder.AddAttribute(82, "ExtendButtonColumnWidth", 260);
             __builder.AddAttribute(83, "ShowDefaultButtons", false);
             __builder.AddAttribute(84, "ShowExtendEditButton", false);
             __builder.AddAttribute(85, "ShowExtendDeleteButton", false);

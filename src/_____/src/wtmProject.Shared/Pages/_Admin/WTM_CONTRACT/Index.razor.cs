@@ -181,6 +181,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
 			builder.AddAttribute(58, "ShowToolbar", true);
 			builder.AddAttribute(59, "IsMultipleSelect", true);
 			builder.AddAttribute(60, "ShowExtendButtons", true);
+			builder.AddAttribute(60, "ExtendButtonColumnWidth", 180);
 			builder.AddAttribute(61, "ShowDefaultButtons", false);
 			builder.AddAttribute(62, "ShowExtendEditButton", false);
 			builder.AddAttribute(63, "ShowExtendDeleteButton", false);

@@ -167,6 +167,7 @@ new SelectedItem("5", "项目关闭"),
             builder.AddAttribute(13, "ShowToolbar", true);
             builder.AddAttribute(14, "IsMultipleSelect", true);
             builder.AddAttribute(15, "ShowExtendButtons", true);
+            builder.AddAttribute(15, "ExtendButtonColumnWidth", 180);
             builder.AddAttribute(16, "ShowDefaultButtons", false);
             builder.AddAttribute(17, "ShowExtendEditButton", false);
             builder.AddAttribute(18, "ShowExtendDeleteButton", false);
