@@ -212,7 +212,7 @@ namespace wtmProject.Api
             return stream.ToArray();
         }
 
-        /// <summary>导入上传的表格：好的行加入，有错的行写进错误文件并以 400 返回其 id</summary>
+        /// <summary>导入上传的表格：全部无误才保留，有错的行写进错误文件并以 400 返回其 id</summary>
         private IResult Import(string fileId)
         {
             if (!Guid.TryParse(fileId, out var id) || !store.Files.TryGetValue(id, out var file))
@@ -223,7 +223,7 @@ namespace wtmProject.Api
             var rows = new MemoryStream(file.FileData).Query(useHeaderRow: true).Cast<IDictionary<string, object>>().ToList();
             var errorTable = Table(props, true);
             errorTable.Columns.Add("错误", typeof(string));
-            var count = 0;
+            var good = new List<TE>();
             foreach (var (row, index) in rows.Select((r, i) => (r, i + 2)))
             {
                 if (row.Values.All(v => string.IsNullOrWhiteSpace(v?.ToString())))
@@ -253,15 +253,16 @@ namespace wtmProject.Api
                 }
                 Prepare(e, null);
                 store.Set<TE>().Add(e);
-                count++;
+                good.Add(e);
             }
             if (errorTable.Rows.Count == 0)
             {
-                return Results.Text(count.ToString());
+                return Results.Text(good.Count.ToString());
             }
+            store.Set<TE>().RemoveAll(good.Contains);
             var errorFile = new FileAttachment { ID = Guid.NewGuid(), FileName = Name + "导入错误.xlsx", FileData = Bytes(errorTable) };
             store.Files[errorFile.ID] = errorFile;
-            return Results.BadRequest(new ErrorObj { Form = { ["Entity.ErrorFileId"] = errorFile.ID.ToString() }, Message = { $"成功导入 {count} 行，{errorTable.Rows.Count} 行有错误" } });
+            return Results.BadRequest(new ErrorObj { Form = { ["Entity.ErrorFileId"] = errorFile.ID.ToString() }, Message = { $"{errorTable.Rows.Count} 行有错误，未导入" } });
         }
 
         private bool Parse(PropertyInfo p, object cell, out object value)

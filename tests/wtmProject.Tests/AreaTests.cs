@@ -65,20 +65,23 @@ namespace wtmProject.Tests
         }
 
         [Fact]
-        public void Import_adds_good_rows_and_offers_the_error_file()
+        public async Task Import_saves_nothing_while_a_row_is_bad_and_every_row_once_corrected()
         {
             Open<Area.Index>();
             Click("导入");
             ClickDialog("下载模板");
             Act(() => Assert.Single(Downloads.Files));
             Assert.Equal(["片区编号", "片区名称"], Header(Downloads.Files[0].Data));
-            Upload("a.xlsx", Xlsx(["片区编号", "片区名称"], ["A1", "华东"], ["A1", "重复"], ["A2", "华南"]));
+            Upload("a.xlsx", Xlsx(["片区编号", "片区名称"], ["A1", "华东"], ["A1", "华南"]));
             Submit();
             WaitForErrorFile();
             ClickDialog("下载");
             Act(() => Assert.Equal(2, Downloads.Files.Count));
             Assert.Equal("第3行：片区编号已存在", Rows(Downloads.Files[1].Data).Single()["错误"]);
-            ClickDialog("关闭");
+            Assert.Empty(await Search<WTM_AREA>("WTM_AREA"));
+            Upload("a.xlsx", Xlsx(["片区编号", "片区名称"], ["A1", "华东"], ["A2", "华南"]));
+            Submit();
+            Row("华东");
             Row("华南");
         }
     }

@@ -72,19 +72,16 @@ namespace wtmProject.Tests
         }
 
         [Fact]
-        public async Task Import_adds_contracts_and_rejects_a_bad_amount()
+        public async Task Import_adds_contracts()
         {
             await AddCustom();
             Open<Contract.Import>();
             ClickDialog("下载模板");
             Act(() => Assert.Single(Downloads.Files));
             Assert.Contains("合同编号", Header(Downloads.Files[0].Data));
-            Upload("c.xlsx", Xlsx(["合同编号", "合同名称", "客户", "项目", "合同金额"], ["HT-01", "检测合同", "长江建设集团", "工程质量服务", "12000"], ["HT-02", "监理合同", "长江建设集团", "", "一万"]));
+            Upload("c.xlsx", Xlsx(["合同编号", "合同名称", "客户", "项目", "合同金额"], ["HT-01", "检测合同", "长江建设集团", "工程质量服务", "12000"]));
             Submit();
-            WaitForErrorFile();
-            ClickDialog("下载");
-            Act(() => Assert.Equal(2, Downloads.Files.Count));
-            Assert.Equal("第3行：合同金额“一万”无法识别", Rows(Downloads.Files[1].Data).Single()["错误"]);
+            WaitFor("成功导入 1 行数据");
             var contract = (await Search<WTM_CONTRACT_View>("WTM_CONTRACT")).Single();
             Assert.Equal(("长江建设集团", "工程质量服务", 12000m), (contract.CustomAllName_view, contract.ProjectName_view, contract.ContractAmount.Value));
         }

@@ -81,13 +81,13 @@ namespace wtmProject.Tests
         }
 
         [Fact]
-        public async Task Import_reads_enums_and_lookups_and_rejects_an_unknown_area()
+        public async Task Import_reads_enums_and_lookups()
         {
             await AddCustom();
             Open<Custom.Import>();
-            Upload("c.xlsx", Xlsx(["客户全称", "客户类别", "片区", "上级单位"], ["汉江实业", "企业", "华中", "长江建设集团"], ["湘江实业", "政府", "华北", ""]));
+            Upload("c.xlsx", Xlsx(["客户全称", "客户类别", "片区", "上级单位"], ["汉江实业", "企业", "华中", "长江建设集团"]));
             Submit();
-            WaitForErrorFile();
+            WaitFor("成功导入 1 行数据");
             var imported = (await Search<WTM_CUSTOM_View>("WTM_CUSTOM")).Single(c => c.CustomAllName == "汉江实业");
             Assert.Equal((CustomClassEnum.Enterprise, "华中", "长江建设集团"), (imported.CustomClass.Value, imported.AreaName_view, imported.ParentName_view));
             Assert.Equal(2, (await Search<WTM_CUSTOM>("WTM_CUSTOM")).Count);

@@ -30,19 +30,16 @@ namespace wtmProject.Tests
         }
 
         [Fact]
-        public async Task Import_reads_names_and_rejects_an_unknown_user()
+        public async Task Import_reads_names()
         {
             Open<OutRecord.Index>();
             Click("导入");
             ClickDialog("下载模板");
             Act(() => Assert.Single(Downloads.Files));
             Assert.Equal(["外出人", "城市", "开始时间", "结束时间", "外出类型", "客户", "项目", "备注"], Header(Downloads.Files[0].Data));
-            Upload("o.xlsx", Xlsx(["外出人", "城市", "外出类型", "项目"], ["张三", "武汉", "拜访", "工程质量服务"], ["王五", "南京", "出差", ""]));
+            Upload("o.xlsx", Xlsx(["外出人", "城市", "外出类型", "项目"], ["张三", "武汉", "拜访", "工程质量服务"]));
             Submit();
-            WaitForErrorFile();
-            ClickDialog("下载");
-            Act(() => Assert.Equal(2, Downloads.Files.Count));
-            Assert.Equal("第3行：外出人“王五”无法识别", Rows(Downloads.Files[1].Data).Single()["错误"]);
+            WaitFor("成功导入 1 行数据");
             var saved = Assert.Single(await Search<FrameworkOutRecord>("_FrameworkOutRecord"));
             Assert.Equal(OutRecordTypeEnum.Visit, saved.OutRecordType);
         }

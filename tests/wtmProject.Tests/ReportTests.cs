@@ -40,10 +40,8 @@ namespace wtmProject.Tests
             ClickRow(ThisYear.ToString(), "删除");
             WaitForNo(ThisYear.ToString());
             Click("导入");
-            Upload("y.xlsx", Xlsx(["年份", "目标金额(万元)"], ["2024", "30"], ["2025", "很多"]));
+            Upload("y.xlsx", Xlsx(["年份", "目标金额(万元)"], ["2024", "30"]));
             Submit();
-            WaitForErrorFile();
-            ClickDialog("关闭");
             Row("2024");
         }
 

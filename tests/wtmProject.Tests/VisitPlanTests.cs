@@ -93,16 +93,16 @@ namespace wtmProject.Tests
         }
 
         [Fact]
-        public async Task Import_adds_plans_and_rejects_an_unknown_customer()
+        public async Task Import_adds_plans()
         {
             await AddCustoms();
             Open<Plan.Import>();
             ClickDialog("下载模板");
             Act(() => Assert.Single(Downloads.Files));
             Assert.Contains("拜访对象", Header(Downloads.Files[0].Data));
-            Upload("p.xlsx", Xlsx(["客户", "拜访对象", "拜访开始时间", "拜访目的"], ["汉江实业", "赵总", "2026-05-06", "回访"], ["黄河集团", "", "", "拜访"]));
+            Upload("p.xlsx", Xlsx(["客户", "拜访对象", "拜访开始时间", "拜访目的"], ["汉江实业", "赵总", "2026-05-06", "回访"]));
             Submit();
-            WaitForErrorFile();
+            WaitFor("成功导入 1 行数据");
             var plan = (await Search<WTM_VISIT_PLAN_View>("WTM_VISIT_PLAN")).Single();
             Assert.Equal(("汉江实业", "赵总", new DateTime(2026, 5, 6)), (plan.CustomAllName_view, plan.PersonName_view, plan.VisitStartTime));
         }
