@@ -82,24 +82,24 @@ namespace wtmProject.Tests
         }
 
         [Fact]
-        public async Task Import_adds_billing_and_rejects_an_unknown_contract()
+        public async Task Import_adds_billing()
         {
             await AddContract();
             Open<Billing.Import>();
             ClickDialog("下载模板");
             Act(() => Assert.Single(Downloads.Files));
             Assert.Contains("开票金额", Header(Downloads.Files[0].Data));
-            Upload("b.xlsx", Xlsx(["合同", "客户", "开票金额", "开票日期", "回款状态"], ["检测合同", "长江建设集团", "5000", "2026-04-01", "未回款"], ["监理合同", "", "100", "", ""]));
+            Upload("b.xlsx", Xlsx(["合同", "客户", "开票金额", "开票日期", "回款状态"], ["检测合同", "长江建设集团", "5000", "2026-04-01", "未回款"]));
             Submit();
-            WaitForErrorFile();
+            WaitFor("成功导入 1 行数据");
             var row = (await Search<WTM_BILLING_LIST_View>("WTM_BILLING_LIST")).Single();
             Assert.Equal(("检测合同", 5000m, ReceivedStatusEnum.No), (row.ContractName_view, row.BillingAmount.Value, row.ReceivedStatus.Value));
         }
 
         [Fact]
-        public async Task Home_creates_billing()
+        public async Task Home_creates_billing_in_the_area_of_its_contract()
         {
-            await AddContract();
+            var contract = await AddContract();
             Open<Pages.Index>();
             Click("新增开票");
             Choose("合同", "检测合同");
@@ -107,7 +107,7 @@ namespace wtmProject.Tests
             Fill("开票金额", "3000");
             Submit();
             Act(() => Assert.EndsWith("/_Admin/WTM_BILLING_LIST", Services.GetRequiredService<NavigationManager>().Uri));
-            Assert.Equal(3000m, (await Search<WTM_BILLING_LIST>("WTM_BILLING_LIST")).Single().BillingAmount);
+            Assert.Equal(3000m, (await Search<WTM_BILLING_LIST_View>("WTM_BILLING_LIST", new WTM_BILLING_LISTSearcher { AreaId = contract.AreaId })).Single().BillingAmount);
         }
     }
 

@@ -113,14 +113,14 @@ namespace wtmProject.Shared.Pages._Admin.FrameworkOutRecord
                 columns.CloseComponent();
 
                 columns.OpenComponent<TableColumn<FrameworkOutRecord_View, DateTime?>>(69);
-                columns.AddAttribute(70, "FormatString", "yyyy-MM-dd HH: mm: ss");
+                columns.AddAttribute(70, "FormatString", "yyyy-MM-dd HH:mm:ss");
                 columns.AddAttribute(71, "Field", context.OutStartTime);
                 columns.AddAttribute(72, "FieldChanged", EventCallback.Factory.Create<DateTime?>(this, value => context.OutStartTime = value));
                 columns.AddAttribute(73, "FieldExpression", (Expression<Func<DateTime?>>)(() => context.OutStartTime));
                 columns.CloseComponent();
 
                 columns.OpenComponent<TableColumn<FrameworkOutRecord_View, DateTime?>>(75);
-                columns.AddAttribute(76, "FormatString", "yyyy-MM-dd HH: mm: ss");
+                columns.AddAttribute(76, "FormatString", "yyyy-MM-dd HH:mm:ss");
                 columns.AddAttribute(77, "Field", context.OutEndTime);
                 columns.AddAttribute(78, "FieldChanged", EventCallback.Factory.Create<DateTime?>(this, value => context.OutEndTime = value));
                 columns.AddAttribute(79, "FieldExpression", (Expression<Func<DateTime?>>)(() => context.OutEndTime));

@@ -151,6 +151,7 @@ namespace wtmProject.Shared.Pages
             }
             Model.Entity.CustomId = result.Data.Entity.CustomId;
             Model.Entity.VisitObjectId = result.Data.Entity.VisitObjectId;
+            Model.Entity.AreaId = result.Data.Entity.AreaId;
             Model.Entity.ContractAmount = result.Data.Entity.ContractAmount;
             Model.Entity.ProjectId = result.Data.Entity.ProjectId;
             Model.Entity.ContractCycle = result.Data.Entity.ContractCycle;
