@@ -140,11 +140,28 @@ namespace wtmProject.Tests
             }
         }
 
-        /// <summary>等 find 找得到元素，再在渲染线程上重新找到它并操作，其间页面不会变</summary>
+        /// <summary>在渲染线程上找到元素并随即操作，其间页面不会变；还找不到时等下一次渲染再试，最多十秒</summary>
         protected void Do(Func<IElement> find, Action<IElement> action)
         {
-            Act(() => Assert.NotNull(find()));
-            Cut.InvokeAsync(() => action(find())).GetAwaiter().GetResult();
+            for (var end = DateTime.Now.AddSeconds(10); ; )
+            {
+                IElement found = null;
+                try
+                {
+                    Cut.InvokeAsync(() => action(found = find() ?? throw new InvalidOperationException("找不到元素"))).GetAwaiter().GetResult();
+                    return;
+                }
+                catch (Exception) when (found == null && DateTime.Now < end)
+                {
+                    try
+                    {
+                        Cut.WaitForAssertion(() => Assert.NotNull(find()), TimeSpan.FromMilliseconds(500));
+                    }
+                    catch (Bunit.Extensions.WaitForHelpers.WaitForFailedException)
+                    {
+                    }
+                }
+            }
         }
 
         /// <summary>点文字为 text 的最后一个按钮</summary>
