@@ -116,8 +116,9 @@ namespace wtmProject.Tests
         /// <summary>列表中含有该文字（以及 with）的一行，等它出现</summary>
         protected IElement Row(string text, string with = "")
         {
-            Act(() => FindRow(text, with));
-            return FindRow(text, with);
+            IElement row = null;
+            Act(() => row = FindRow(text, with));
+            return row;
         }
 
         private IElement FindRow(string text, string with = "") => Rows().Last(r => r.TextContent.Contains(text) && r.TextContent.Contains(with));

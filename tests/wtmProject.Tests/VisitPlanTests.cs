@@ -26,10 +26,10 @@ namespace wtmProject.Tests
         /// <summary>在最后一个日期区间框里选定日期</summary>
         private void SetRange(DateTime start, DateTime end)
         {
-            var range = Cut.FindComponents<DateTimeRange>().Last();
             var value = new DateTimeRangeValue { Start = start, End = end.AddDays(1).AddSeconds(-1) };
             Cut.InvokeAsync(async () =>
             {
+                var range = Cut.FindComponents<DateTimeRange>().Last();
                 await range.Instance.ValueChanged.InvokeAsync(value);
                 await (range.Instance.OnValueChanged?.Invoke(value) ?? Task.CompletedTask);
             }).Wait();
