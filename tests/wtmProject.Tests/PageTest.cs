@@ -125,10 +125,10 @@ namespace wtmProject.Tests
 
         protected IEnumerable<IElement> Rows() => Cut.FindAll("table.table > tbody > tr");
 
-        /// <summary>等检查通过：每次渲染后、至少每半秒查一次，最多十秒（检查不可改动页面）</summary>
-        protected void Act(Action check)
+        /// <summary>等检查通过：每次渲染后、至少每半秒查一次，最多十秒或到 until（检查不可改动页面）</summary>
+        protected void Act(Action check, DateTime? until = null)
         {
-            for (var end = DateTime.Now.AddSeconds(10); ; )
+            for (var end = until ?? DateTime.Now.AddSeconds(10); ; )
             {
                 try
                 {
@@ -154,13 +154,7 @@ namespace wtmProject.Tests
                 }
                 catch (Exception) when (found == null && DateTime.Now < end)
                 {
-                    try
-                    {
-                        Cut.WaitForAssertion(() => Assert.NotNull(find()), TimeSpan.FromMilliseconds(500));
-                    }
-                    catch (Bunit.Extensions.WaitForHelpers.WaitForFailedException)
-                    {
-                    }
+                    Act(() => Assert.NotNull(find()), end);
                 }
             }
         }
