@@ -104,12 +104,17 @@ namespace WtmBlazorUtils
             return rv;
         }
 
-        /// <summary>上传文件，返回文件 id</summary>
-        public async Task<string> Upload(IBrowserFile file)
+        /// <summary>上传文件，返回文件 id；后端拒绝时把错误交给 error，返回 null</summary>
+        public async Task<string> Upload(IBrowserFile file, Func<ErrorObj, Task> error)
         {
             using var content = new MultipartFormDataContent();
             content.Add(new StreamContent(file.OpenReadStream(50 * 1024 * 1024)), "File", file.Name);
             var res = await client.PostAsync("/api/_file/Upload", content);
+            if (!res.IsSuccessStatusCode)
+            {
+                await error(await ReadError(res));
+                return null;
+            }
             var rv = await res.Content.ReadFromJsonAsync<JsonElement>();
             return rv.GetProperty("Id").GetString();
         }

@@ -60,8 +60,15 @@ namespace wtmProject.Tests
             Click("新增合同");
             Choose("客户", "长江建设集团");
             Act(() => Assert.Equal("政府", Value("客户类别")));
+            Choose("客户", "请选择");
+            Act(() => Assert.NotEqual("政府", Value("客户类别")));
+            Choose("客户", "长江建设集团");
             Fill("合同名称", "检测合同");
+            Type("合同金额", "-");
+            Act(() => Assert.Equal("0.00%", Value("毛利率")));
             Type("合同金额", "1000");
+            Type("成本金额", "-");
+            Act(() => Assert.Equal("100.00%", Value("毛利率")));
             Type("成本金额", "250");
             Act(() => Assert.Equal("75.00%", Value("毛利率")));
             Submit();

@@ -14,6 +14,8 @@ namespace wtmProject.Tests
         [InlineData("水运试验检测公路试验检测", "100000", "30000", "10000", "66.4%")]
         [InlineData("智慧交通", "106000", "30000", "", "70.0%")]
         [InlineData("工程质量服务", "0", "30000", "", "0.00%")]
+        [InlineData("工程质量服务", "100000", "-", "", "100%")]
+        [InlineData("水运试验检测公路试验检测", "10600", "3000", "10000", "0.00%")]
         public async Task Create_computes_the_gross_margin_of_the_chosen_project(string project, string amount, string cost, string dsf, string margin)
         {
             await Add("WTM_PROJECT", new WTM_PROJECT { ProjectCode = "P3", ProjectName = "智慧交通" });
@@ -34,10 +36,17 @@ namespace wtmProject.Tests
             Click("新建");
             Choose("客户", "长江建设集团");
             Act(() => Assert.Equal("企业", Value("客户类别")));
+            Choose("客户", "请选择");
+            Act(() => Assert.NotEqual("企业", Value("客户类别")));
+            Choose("客户", "长江建设集团");
             Choose("项目", "工程质量服务");
             Fill("合同名称", "检测合同");
             Fill("合同编号", "HT-01");
             Type("合同金额", "100700");
+            Failing = ["/api/_file/Upload"];
+            Upload("合同扫描件.pdf", [1, 2, 3]);
+            WaitFor("Internal Server Error");
+            Failing = [];
             Upload("合同扫描件.pdf", [1, 2, 3]);
             Act(() => Assert.Contains("合同扫描件.pdf", Dialog.TextContent));
             Submit();
@@ -49,6 +58,23 @@ namespace wtmProject.Tests
             Do(() => Dialog.QuerySelectorAll("a").First(a => a.TextContent == "合同扫描件.pdf"), e => e.Click());
             Act(() => Assert.Equal("合同扫描件.pdf", Assert.Single(Downloads.Files).Name));
             Assert.Equal([1, 2, 3], Downloads.Files[0].Data);
+        }
+
+        /// <summary>水运试验检测的合同金额恰为第三方成本含税额时没有毛利率可算</summary>
+        [Fact]
+        public async Task Edit_shows_no_margin_while_the_amount_equals_the_taxed_third_party_cost()
+        {
+            var project = (await Search<WTM_PROJECT>("WTM_PROJECT")).Single(p => p.ProjectName == "水运试验检测公路试验检测");
+            await Add("WTM_CONTRACT", new WTM_CONTRACT { ContractCode = "HT-01", ContractName = "检测合同", ProjectId = project.ID, ContractAmount = 20000, CostAmount = 3000, DsfCostAmount = 10000 });
+            Open<Contract.Index>();
+            ClickRow("检测合同", "修改");
+            Act(() => Assert.Equal("20000", Value("合同金额")));
+            Type("合同金额", "10600");
+            Act(() => Assert.Equal("0.00%", Value("毛利率")));
+            Choose("项目", "工程质量服务");
+            Act(() => Assert.Equal("71.7%", Value("毛利率")));
+            Choose("项目", "水运试验检测公路试验检测");
+            Act(() => Assert.Equal("0.00%", Value("毛利率")));
         }
 
         [Fact]

@@ -46,6 +46,13 @@ namespace wtmProject.Tests
         }
     }
 
+    /// <summary>以 urls() 中某个地址开头的请求答复 500，如同后端出错</summary>
+    public class Failer(Func<string[]> urls) : DelegatingHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken token) =>
+            urls().Any(request.RequestUri.PathAndQuery.StartsWith) ? Task.FromResult(new HttpResponseMessage(System.Net.HttpStatusCode.InternalServerError)) : base.SendAsync(request, token);
+    }
+
     /// <summary>用真实的页面、BasePage 和接口客户端对着进程内的替身后端渲染并操作页面</summary>
     public abstract class PageTest : BunitContext
     {
@@ -53,11 +60,13 @@ namespace wtmProject.Tests
         protected readonly HttpClient Api;
         protected readonly Downloads Downloads = new();
         protected IRenderedComponent<BootstrapBlazorRoot> Cut;
+        /// <summary>这些地址开头的请求失败</summary>
+        protected string[] Failing = [];
 
         protected PageTest(Dictionary<string, string> settings = null)
         {
             Backend = new Backend(settings);
-            Api = Backend.CreateClient();
+            Api = Backend.CreateDefaultClient(new Failer(() => Failing));
             Services.AddWtmBlazor(Api);
             Services.AddSingleton<DownloadService>(Downloads);
             Services.Configure<BootstrapBlazorOptions>(o => o.TableSettings.TableRenderMode = TableRenderMode.Table);

@@ -131,7 +131,7 @@ vform = (BootstrapBlazor.Components.ValidateForm)__value;
     
             var result = await WtmBlazor.Api.CallAPI<WTM_CUSTOMVM>("/api/WTM_CUSTOM/" + item.Value);
     
-            Model.Entity.CustomClass = result.Data.Entity.CustomClass;
+            Model.Entity.CustomClass = result.Data?.Entity.CustomClass;
     
             StateHasChanged();
     
@@ -145,11 +145,11 @@ vform = (BootstrapBlazor.Components.ValidateForm)__value;
     
             decimal? num2 = Model.Entity.CostAmount;
     
-            if (!string.IsNullOrEmpty(e.Value.ToString()))
+            if (decimal.TryParse(e.Value.ToString(), out var input))
     
             {
     
-              num1 = decimal.Parse(e.Value.ToString());
+              num1 = input;
     
             }
     
@@ -190,11 +190,11 @@ vform = (BootstrapBlazor.Components.ValidateForm)__value;
     
             decimal? num2 = Model.Entity.CostAmount;
     
-            if (!string.IsNullOrEmpty(e.Value.ToString()))
+            if (decimal.TryParse(e.Value.ToString(), out var input))
     
             {
     
-              num2 = decimal.Parse(e.Value.ToString());
+              num2 = input;
     
             }
     

@@ -178,10 +178,10 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
             AllWTM_CUSTOM_PERSONs = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetWTM_CUSTOM_PERSONs_Temp?CustomId=" + item.Value, HttpMethodEnum.GET, null, null, null, WtmBlazor.Localizer["Sys.PleaseSelect"]);
 
             ApiResult<WTM_CUSTOMVM> wTM_CUSTOMVM = await WtmBlazor.Api.CallAPI<WTM_CUSTOMVM>("/api/WTM_CUSTOM/" + item.Value);
-            Model.Entity.CustomClass = wTM_CUSTOMVM.Data.Entity.CustomClass;
+            Model.Entity.CustomClass = wTM_CUSTOMVM.Data?.Entity.CustomClass;
 
             ApiResult<WTM_VISIT_PLAN_Temp> temp = await WtmBlazor.Api.CallAPI<WTM_VISIT_PLAN_Temp>("/api/WTM_VISIT_PLAN/GetCustomArea?CustomId=" + item.Value);
-            Model.Entity.AreaId = temp.Data.AreaId;
+            Model.Entity.AreaId = temp.Data?.AreaId;
 
             StateHasChanged();
         }
@@ -199,9 +199,9 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
             decimal? DsfCostAmount = Model.Entity.DsfCostAmount;
             decimal VatRateValue = 1.06m;
 
-            if (!string.IsNullOrEmpty(e.Value!.ToString()))
+            if (decimal.TryParse(e.Value!.ToString(), out var input))
             {
-                ContractAmount = decimal.Parse(e.Value!.ToString()!);
+                ContractAmount = input;
             }
             else
             {
@@ -226,7 +226,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
             //水运试验检测公路试验检测 = 》ProjectId 42fcebe8-8608-4e8f-79cb-08dc4e38a86d
             else if (ProjectIdG == Guid.Parse("42fcebe8-8608-4e8f-79cb-08dc4e38a86d"))
             {
-                if (ContractAmount > 0 && CostAmount >= 0 && DsfCostAmount >= 0)
+                if (ContractAmount > 0 && CostAmount >= 0 && DsfCostAmount >= 0 && ContractAmount != DsfCostAmount * VatRateValue)
                 {
                     decimal? value = ContractAmount - DsfCostAmount * VatRateValue - CostAmount;
                     decimal? value2 = value / (ContractAmount - DsfCostAmount * VatRateValue);
@@ -268,9 +268,9 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
             decimal? DsfCostAmount = Model.Entity.DsfCostAmount;
             decimal VatRateValue = 1.06m;
 
-            if (!string.IsNullOrEmpty(e.Value!.ToString()))
+            if (decimal.TryParse(e.Value!.ToString(), out var input))
             {
-                CostAmount = decimal.Parse(e.Value!.ToString()!);
+                CostAmount = input;
             }
             else
             {
@@ -295,7 +295,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
             //水运试验检测公路试验检测 = 》ProjectId 42fcebe8-8608-4e8f-79cb-08dc4e38a86d
             else if (ProjectIdG == Guid.Parse("42fcebe8-8608-4e8f-79cb-08dc4e38a86d"))
             {
-                if (ContractAmount > 0 && CostAmount >= 0 && DsfCostAmount >= 0)
+                if (ContractAmount > 0 && CostAmount >= 0 && DsfCostAmount >= 0 && ContractAmount != DsfCostAmount * VatRateValue)
                 {
                     decimal? value = ContractAmount - DsfCostAmount * VatRateValue - CostAmount;
                     decimal? value2 = value / (ContractAmount - DsfCostAmount * VatRateValue);
@@ -341,9 +341,9 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
             decimal? DsfCostAmount = Model.Entity.DsfCostAmount;
             decimal VatRateValue = 1.06m;
 
-            if (!string.IsNullOrEmpty(e.Value!.ToString()))
+            if (decimal.TryParse(e.Value!.ToString(), out var input))
             {
-                DsfCostAmount = decimal.Parse(e.Value!.ToString()!);
+                DsfCostAmount = input;
             }
             else
             {
@@ -368,7 +368,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
             //水运试验检测公路试验检测 = 》ProjectId 42fcebe8-8608-4e8f-79cb-08dc4e38a86d
             else if (ProjectIdG == Guid.Parse("42fcebe8-8608-4e8f-79cb-08dc4e38a86d"))
             {
-                if (ContractAmount > 0 && CostAmount >= 0 && DsfCostAmount >= 0)
+                if (ContractAmount > 0 && CostAmount >= 0 && DsfCostAmount >= 0 && ContractAmount != DsfCostAmount * VatRateValue)
                 {
                     decimal? value = ContractAmount - DsfCostAmount * VatRateValue - CostAmount;
                     decimal? value2 = value / (ContractAmount - DsfCostAmount * VatRateValue);
@@ -435,7 +435,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
             //水运试验检测公路试验检测 = 》ProjectId 42fcebe8-8608-4e8f-79cb-08dc4e38a86d
             else if (ProjectIdG == Guid.Parse("42fcebe8-8608-4e8f-79cb-08dc4e38a86d"))
             {
-                if (ContractAmount > 0 && CostAmount >= 0 && DsfCostAmount >= 0)
+                if (ContractAmount > 0 && CostAmount >= 0 && DsfCostAmount >= 0 && ContractAmount != DsfCostAmount * VatRateValue)
                 {
                     decimal? value = ContractAmount - DsfCostAmount * VatRateValue - CostAmount;
                     decimal? value2 = value / (ContractAmount - DsfCostAmount * VatRateValue);

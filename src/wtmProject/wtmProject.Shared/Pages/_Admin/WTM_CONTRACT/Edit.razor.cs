@@ -186,7 +186,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
             AllFrameworkUsers = await WtmBlazor.Api.CallItemsApi("/api/WTM_CONTRACT/GetFrameworkUsers", HttpMethodEnum.GET, null, null, null, WtmBlazor.Localizer["Sys.PleaseSelect"]);
             AllWTM_PROJECTs = await WtmBlazor.Api.CallItemsApi("/api/WTM_CONTRACT/GetWTM_PROJECTs", HttpMethodEnum.GET, null, null, null, WtmBlazor.Localizer["Sys.PleaseSelect"]);
             var rv = await WtmBlazor.Api.CallAPI<WTM_CONTRACTVM>("/api/WTM_CONTRACT/" + id);
-            Model = rv.Data;
+            Model = rv.Data ?? Model;
             await base.OnInitializedAsync();
         }
 
@@ -205,7 +205,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
             AllWTM_CUSTOM_PERSONs = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetWTM_CUSTOM_PERSONs_Temp?CustomId=" + item.Value, HttpMethodEnum.GET, null, null, null, WtmBlazor.Localizer["Sys.PleaseSelect"]);
             //创建临时接口拿到客户分类数据
             var rv = await WtmBlazor.Api.CallAPI<WTM_CUSTOMVM>("/api/WTM_CUSTOM/" + item.Value);
-            Model.Entity.CustomClass = rv.Data.Entity.CustomClass;
+            Model.Entity.CustomClass = rv.Data?.Entity.CustomClass;
             StateHasChanged();
         }
 
@@ -216,9 +216,9 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
             var costAmount = Model.Entity.CostAmount;
             var dsfCostAmount = Model.Entity.DsfCostAmount;
             var taxRate = 1.06M;
-            if (!string.IsNullOrEmpty(e.Value.ToString()))
+            if (decimal.TryParse(e.Value.ToString(), out var input))
             {
-                contractAmount = decimal.Parse(e.Value.ToString());
+                contractAmount = input;
 
             }
             else
@@ -241,7 +241,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
             }
             else if (projectId == Guid.Parse("42fcebe8-8608-4e8f-79cb-08dc4e38a86d"))
             {
-                if (contractAmount > 0 && costAmount >= 0 && dsfCostAmount >= 0)
+                if (contractAmount > 0 && costAmount >= 0 && dsfCostAmount >= 0 && contractAmount != dsfCostAmount * taxRate)
                 {
                     var margin = (((contractAmount) - ((dsfCostAmount) * (taxRate)))
                                 - (costAmount)) / (((contractAmount) - ((dsfCostAmount) * (taxRate)))) * (percent);
@@ -277,9 +277,9 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
             var costAmount = Model.Entity.CostAmount;
             var dsfCostAmount = Model.Entity.DsfCostAmount;
             var taxRate = 1.06M;
-            if (!string.IsNullOrEmpty(e.Value.ToString()))
+            if (decimal.TryParse(e.Value.ToString(), out var input))
             {
-                costAmount = decimal.Parse(e.Value.ToString());
+                costAmount = input;
 
             }
             else
@@ -302,7 +302,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
             }
             else if (projectId == Guid.Parse("42fcebe8-8608-4e8f-79cb-08dc4e38a86d"))
             {
-                if (contractAmount > 0 && costAmount >= 0 && dsfCostAmount >= 0)
+                if (contractAmount > 0 && costAmount >= 0 && dsfCostAmount >= 0 && contractAmount != dsfCostAmount * taxRate)
                 {
                     var margin = (((contractAmount) - ((dsfCostAmount) * (taxRate)))
                                 - (costAmount)) / (((contractAmount) - ((dsfCostAmount) * (taxRate)))) * (percent);
@@ -338,9 +338,9 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
             var costAmount = Model.Entity.CostAmount;
             var dsfCostAmount = Model.Entity.DsfCostAmount;
             var taxRate = 1.06M;
-            if (!string.IsNullOrEmpty(e.Value.ToString()))
+            if (decimal.TryParse(e.Value.ToString(), out var input))
             {
-                dsfCostAmount = decimal.Parse(e.Value.ToString());
+                dsfCostAmount = input;
 
             }
             else
@@ -363,7 +363,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
             }
             else if (projectId == Guid.Parse("42fcebe8-8608-4e8f-79cb-08dc4e38a86d"))
             {
-                if (contractAmount > 0 && costAmount >= 0 && dsfCostAmount >= 0)
+                if (contractAmount > 0 && costAmount >= 0 && dsfCostAmount >= 0 && contractAmount != dsfCostAmount * taxRate)
                 {
                     var margin = (((contractAmount) - ((dsfCostAmount) * (taxRate)))
                                 - (costAmount)) / (((contractAmount) - ((dsfCostAmount) * (taxRate)))) * (percent);
@@ -421,7 +421,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
               }
               else if (projectId == Guid.Parse("42fcebe8-8608-4e8f-79cb-08dc4e38a86d"))
               {
-                  if (contractAmount > 0 && costAmount >= 0 && dsfCostAmount >= 0)
+                  if (contractAmount > 0 && costAmount >= 0 && dsfCostAmount >= 0 && contractAmount != dsfCostAmount * taxRate)
                   {
                       var margin = (((contractAmount) - ((dsfCostAmount) * (taxRate)))
                                     - (costAmount)) / (((contractAmount) - ((dsfCostAmount) * (taxRate)))) * (percent);
