@@ -35,23 +35,48 @@ namespace wtmProject.Tests
             }).Wait();
         }
 
+        /// <summary>在表格的最后一行填一条计划并添加</summary>
+        private void AddPlan(string user, string custom, string person, DateTime day, string visitor)
+        {
+            Do(() => Rows().Last().QuerySelector("button"), e => e.Click());
+            ChooseNth(0, user, () => Rows().Last());
+            ChooseNth(1, custom, () => Rows().Last());
+            ChooseNth(2, person, () => Rows().Last());
+            SetRange(day, day);
+            ChooseNth(3, visitor, () => Rows().Last());
+            ClickRow("", "添加");
+            Row(custom + " - " + person);
+        }
+
+        /// <summary>没存上的行留在表格里，存上的行移走，再保存时不会重复</summary>
+        [Fact]
+        public async Task Create_grid_keeps_the_rows_it_could_not_save_and_saves_each_row_once()
+        {
+            await AddCustoms();
+            Failing = ["/api/WTM_VISIT_PLAN/GetCustomArea", "/api/WTM_VISIT_PLAN/add"];
+            Open<Plan.Create>();
+            AddPlan("张三", "长江建设集团", "王经理", DateTime.Today, "李四");
+            Click("保存");
+            WaitFor("Internal Server Error");
+            Assert.DoesNotContain("操作成功", Cut.Markup);
+            Row("长江建设集团 - 王经理");
+            Failing = [];
+            Click("保存");
+            WaitForNo("长江建设集团 - 王经理");
+            AddPlan("李四", "汉江实业", "赵总", DateTime.Today, "张三");
+            Click("保存");
+            WaitForNo("汉江实业 - 赵总");
+            Assert.Equal(["长江建设集团", "汉江实业"], (await Search<WTM_VISIT_PLAN_View>("WTM_VISIT_PLAN")).Select(p => p.CustomAllName_view));
+        }
+
         [Fact]
         public async Task Create_grid_saves_two_plans_that_show_in_the_list_and_the_calendar()
         {
             await AddCustoms();
             var today = DateTime.Today;
             Open<Plan.Create>();
-            foreach (var (user, custom, person, day, visitor) in new[] { ("张三", "长江建设集团", "王经理", today, "李四"), ("李四", "汉江实业", "赵总", today.AddDays(2), "张三") })
-            {
-                Do(() => Rows().Last().QuerySelector("button"), e => e.Click());
-                ChooseNth(0, user, () => Rows().Last());
-                ChooseNth(1, custom, () => Rows().Last());
-                ChooseNth(2, person, () => Rows().Last());
-                SetRange(day, day);
-                ChooseNth(3, visitor, () => Rows().Last());
-                ClickRow("", "添加");
-                Row(custom + " - " + person);
-            }
+            AddPlan("张三", "长江建设集团", "王经理", today, "李四");
+            AddPlan("李四", "汉江实业", "赵总", today.AddDays(2), "张三");
             Click("保存");
             WaitFor("操作成功");
             var plans = await Search<WTM_VISIT_PLAN_View>("WTM_VISIT_PLAN");

@@ -118,7 +118,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
             builder.AddAttribute(68, "style", "display:flex;justify-content:center;align-items:center;");
             builder.OpenComponent<Button>(69);
             builder.AddAttribute(70, "Color", Color.Primary);
-            builder.AddAttribute(71, "ButtonType", ButtonType.Submit);
+            builder.AddAttribute(71, "ButtonType", ButtonType.Button);
             builder.AddAttribute(72, "Icon", "fa fa-save");
             builder.AddAttribute(73, "Text", (string)WtmBlazor.Localizer["Sys.Save"]);
             builder.AddAttribute(74, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Submit));
@@ -160,14 +160,15 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
                    await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetWTM_CUSTOM_PERSONs_Temp?CustomId=" + item.Value, HttpMethodEnum.GET, null, null, null, WtmBlazor.Localizer["Sys.PleaseSelect"]);
 
             var temps = await this.WtmBlazor.Api.CallAPI<WTM_VISIT_PLAN_Temp>($"/api/WTM_VISIT_PLAN/GetCustomArea?CustomId={item.Value}");
-            this.Model.AreaId = temps.Data.AreaId;
+            this.Model.AreaId = temps.Data?.AreaId;
             StateHasChanged();
         }
         private async Task Submit()
         {
             if (list != null && list.Any() == true)
             {
-                foreach (WTM_VISIT_PLAN_View item in list)
+                var saved = true;
+                foreach (WTM_VISIT_PLAN_View item in list.ToList())
                 {
                     if (item.AreaId == null && item.CustomId == null && item.VisitObjectId == null && item.MarkManageId == null) continue;
 
@@ -182,12 +183,23 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
                     Model.Entity.VisitTarget = item.VisitTarget;
                     Model.SelectedItemsID = item.SelectedItemsID;
                     vform.Model = Model;
-                    await PostsForm(vform, "/api/WTM_VISIT_PLAN/add");
+                    //已保存的行移出表格，未保存的行留下
+                    if (await PostsForm(vform, "/api/WTM_VISIT_PLAN/add"))
+                    {
+                        Items.RemoveAll(i => i.ID == item.ID);
+                    }
+                    else
+                    {
+                        saved = false;
+                    }
 
                 }
-                list = new List<WTM_VISIT_PLAN_View>();
+                list = Items;
 
-                await WtmBlazor.Toast.Success(WtmBlazor.Localizer["Sys.Info"], WtmBlazor.Localizer["Sys.OprationSuccess"]);
+                if (saved)
+                {
+                    await WtmBlazor.Toast.Success(WtmBlazor.Localizer["Sys.Info"], WtmBlazor.Localizer["Sys.OprationSuccess"]);
+                }
             }
 
         }
@@ -252,7 +264,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
                     item.CustomAllName_view = _AllWTM_CUSTOM.Text;
 
                 var res = await this.WtmBlazor.Api.CallAPI<WTM_VISIT_PLAN_Temp>($"/api/WTM_VISIT_PLAN/GetCustomArea?CustomId={item.CustomId}");
-                item.AreaId = res.Data.AreaId;
+                item.AreaId = res.Data?.AreaId;
             }
             if (item.VisitObjectId != null)
             {
@@ -290,7 +302,11 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
                 }
             }
 
-            Items.Add(new WTM_VISIT_PLAN_View { ID = Guid.NewGuid(), CustomId = null, MarkManageId = null, VisitObjectId = null, AreaId = null, VisitStartTime = null, VisitEndTime = null, SelectedItemsID = null, VisitTarget = "", VisitPersons = "", PersonName_view = "", CustomAllName_view = "", VisitTimerange = "" });
+            //填好最后一行后再添一个空行
+            if (Items.LastOrDefault()?.ID == item.ID)
+            {
+                Items.Add(new WTM_VISIT_PLAN_View { ID = Guid.NewGuid(), CustomId = null, MarkManageId = null, VisitObjectId = null, AreaId = null, VisitStartTime = null, VisitEndTime = null, SelectedItemsID = null, VisitTarget = "", VisitPersons = "", PersonName_view = "", CustomAllName_view = "", VisitTimerange = "" });
+            }
             list = Items;
             StateHasChanged();
 
