@@ -1,8 +1,11 @@
+using BootstrapBlazor.Components;
 using Bunit;
 using wtmProject.Model;
+using WtmBlazorUtils;
 using Xunit;
 using Area = wtmProject.Shared.Pages._Admin.WTM_AREA;
 using Contract = wtmProject.Shared.Pages._Admin.WTM_CONTRACT;
+using Admin = wtmProject.Shared.Pages._Admin;
 
 namespace wtmProject.Tests
 {
@@ -50,6 +53,41 @@ namespace wtmProject.Tests
             Row("华东");
             Assert.DoesNotContain(Cut.FindAll("button"), b => b.TextContent.Trim() == "新建");
             Assert.Contains(Cut.FindAll("button"), b => b.TextContent.Trim() == "导出");
+        }
+    }
+
+    public class MissingRecordTests : PageTest
+    {
+        /// <summary>记录已不在（如刚被别人删除）时，修改和详细页照样打开为空表单，不会整页出错</summary>
+        [Theory]
+        [InlineData(typeof(Admin.FrameworkOutRecord.Edit))]
+        [InlineData(typeof(Admin.FrameworkOutRecord.Details))]
+        [InlineData(typeof(Admin.WTM_CONTRACT_IMPORT_TEMP.Details))]
+        [InlineData(typeof(Admin.WTM_CONTRACT_IMPORT_TEMP.Edit))]
+        [InlineData(typeof(Admin.WTM_BILLING_LIST.EditReceived))]
+        [InlineData(typeof(Admin.WTM_BILLING_LIST.Edit))]
+        [InlineData(typeof(Admin.WTM_BILLING_LIST.Details))]
+        [InlineData(typeof(Admin.WTM_BUSINESS.Details))]
+        [InlineData(typeof(Admin.WTM_BUSINESS.Edit))]
+        [InlineData(typeof(Admin.WTM_CUSTOM.BusinessDetails))]
+        [InlineData(typeof(Admin.WTM_VISIT_PLAN.Edit))]
+        [InlineData(typeof(Admin.WTM_VISIT_PLAN.Details))]
+        [InlineData(typeof(Admin.WTM_AREA.Edit))]
+        [InlineData(typeof(Admin.WTM_AREA.Details))]
+        [InlineData(typeof(Admin.WTM_PROJECT.Edit))]
+        [InlineData(typeof(Admin.WTM_PROJECT.Details))]
+        [InlineData(typeof(Admin.WTM_CONTRACT.Edit))]
+        [InlineData(typeof(Admin.WTM_CONTRACT.Details))]
+        [InlineData(typeof(Admin.FrameworkCustom.Edit))]
+        [InlineData(typeof(Admin.FrameworkCustom.Details))]
+        [InlineData(typeof(Admin.WTM_BILLING_LIST_YEAR.Edit))]
+        [InlineData(typeof(Admin.WTM_BILLING_LIST_YEAR.Details))]
+        public void Edit_and_details_of_a_missing_record_open_empty(Type page)
+        {
+            Cut = Render<BootstrapBlazorRoot>(p => p.AddChildContent(b => { b.OpenComponent(0, page); b.AddAttribute(1, "id", Guid.NewGuid().ToString()); b.CloseComponent(); }));
+            var opened = Cut.FindComponent<BasePage>();
+            Act(() => Assert.True(opened.RenderCount > 1));
+            Cut.InvokeAsync(() => Assert.NotEmpty(Cut.FindAll("form"))).GetAwaiter().GetResult();
         }
     }
 }

@@ -71,6 +71,8 @@ namespace wtmProject.Tests
             await Add("WTM_BILLING_LIST", new WTM_BILLING_LIST { ContractId = contract.ID, CustomId = contract.CustomId, BillingAmount = 10600 });
             Open<Billing.Index>();
             ClickRow("检测合同", "修改");
+            Choose("合同", "请选择");
+            Choose("合同", "检测合同");
             Fill("开票金额", "12000", was: "10600");
             Submit();
             Row("检测合同", with: "12000");

@@ -28,6 +28,31 @@ namespace wtmProject.Tests
             Assert.Equal("长江建设集团", Rows(Downloads.Files[0].Data).Single()["客户名称"]);
         }
 
+        /// <summary>取不到客户的片区时，商机照样录入，片区空着（列表的新建和首页的新增）</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public async Task Leads_are_created_without_an_area_while_the_area_lookup_fails(bool home)
+        {
+            await AddCustom();
+            Failing = ["/api/WTM_VISIT_PLAN/GetCustomArea"];
+            if (home)
+            {
+                Open<Pages.Index>();
+                Click("新增商机线索");
+            }
+            else
+            {
+                Open<Business.Index>();
+                Click("新建");
+            }
+            Choose("客户", "长江建设集团");
+            Fill("商机名称", "质检一期");
+            Submit();
+            WaitFor("操作成功");
+            Assert.Null((await Search<WTM_BUSINESS_View>("WTM_BUSINESS")).Single().AreaId);
+        }
+
         [Fact]
         public async Task Create_edit_and_details_of_a_lead()
         {

@@ -52,6 +52,20 @@ namespace wtmProject.Tests
             Assert.Equal(2, saved.Entity.CustomPerson.Count);
         }
 
+        /// <summary>取客户总览出错时，总览打开和查询都显示为空</summary>
+        [Fact]
+        public async Task Customer_report_stays_open_while_the_overview_fails()
+        {
+            var custom = await AddCustom();
+            Failing = ["/api/WTM_CUSTOM/GetCustomInfo"];
+            Open<Pages.CustomReport>(p => p.Add(x => x.id, custom.ID.ToString()));
+            var report = Cut.FindComponent<Pages.CustomReport>();
+            Act(() => Assert.True(report.RenderCount > 1));
+            Click("搜索");
+            Act(() => Assert.True(report.RenderCount > 2));
+            Cut.InvokeAsync(() => Assert.Contains("基本信息", Cut.Markup)).GetAwaiter().GetResult();
+        }
+
         [Fact]
         public async Task Home_lookup_opens_the_customer_report()
         {

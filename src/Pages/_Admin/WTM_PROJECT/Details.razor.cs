@@ -17,7 +17,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_PROJECT
         protected override async Task OnInitializedAsync()
         {
             var res = await WtmBlazor.Api.CallAPI<WTM_PROJECTVM>("/api/WTM_PROJECT/" + id);
-            Model = res.Data;
+            Model = res.Data ?? Model;
         }
         //关闭对话框
         public void OnClose()

@@ -149,7 +149,7 @@ namespace wtmProject.Shared.Pages
         {
             AllWTM_CUSTOM_PERSONs = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetWTM_CUSTOM_PERSONs_Temp?CustomId=" + item.Value, HttpMethodEnum.GET);
             var result = await WtmBlazor.Api.CallAPI<WTM_VISIT_PLAN_Temp>("/api/WTM_VISIT_PLAN/GetCustomArea?CustomId=" + item.Value);
-            Model.Entity.AreaId = result.Data.AreaId;
+            Model.Entity.AreaId = result.Data?.AreaId;
             StateHasChanged();
         }
 

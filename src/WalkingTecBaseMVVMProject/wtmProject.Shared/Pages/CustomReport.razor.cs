@@ -436,7 +436,7 @@ public class CustomReport : BasePage
         AllWTM_CUSTOMs = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetWTM_CUSTOMs", HttpMethodEnum.GET, null, null, null, WtmBlazor.Localizer["Sys.All"], null);
         var res = await WtmBlazor.Api.CallAPI<WTM_CUSTOM_Temp>("/api/WTM_CUSTOM/GetCustomInfo?name=" + Uri.EscapeDataString(SearchModel.CustomAllName ?? string.Empty));
         
-            Model = res.Data;
+            Model = res.Data ?? new();
             CustomPersons = Model.CustomInfo.CustomPerson;
             VisitRecords = Model.VisitRecord;
             BusinessInfos = Model.BusinessInfo;
@@ -463,7 +463,7 @@ public class CustomReport : BasePage
     {
         var res = await WtmBlazor.Api.CallAPI<WTM_CUSTOM_Temp>("/api/WTM_CUSTOM/GetCustomInfo?name=" + Uri.EscapeDataString(SearchModel.CustomAllName ?? string.Empty));
         
-            Model = res.Data;
+            Model = res.Data ?? new();
            
             CustomPersons = Model.CustomInfo.CustomPerson;
             VisitRecords = Model.VisitRecord;

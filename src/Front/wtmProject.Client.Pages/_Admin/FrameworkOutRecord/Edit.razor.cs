@@ -129,7 +129,7 @@ namespace wtmProject.Shared.Pages._Admin.FrameworkOutRecord
             AllFrameworkProjects = await WtmBlazor.Api.CallItemsApi("/api/_FrameworkOutRecord/GetFrameworkProjects", Method: WalkingTec.Mvvm.Core.HttpMethodEnum.GET, placeholder: Localizer["Sys.PleaseSelect"]);
 
             var data = await WtmBlazor.Api.CallAPI<FrameworkOutRecordVM>($"/api/_FrameworkOutRecord/{id}");
-            this.Model = data.Data!;
+            this.Model = data.Data ?? Model;
             await base.OnInitializedAsync();
         }
 

@@ -141,7 +141,7 @@ public class CircleReport : BasePage
 
         //获取年度营收达成率数据
         var apiResult = await WtmBlazor.Api.CallAPI<WTM_BILLING_LIST_CIRCLE>($"/api/WTM_BILLING_LIST/GetCircleReport?name={SearchModel.YearId}");
-        Crew = apiResult.Data;
+        Crew = apiResult.Data ?? new();
 
         Year = Crew.Year;
 
@@ -154,7 +154,7 @@ public class CircleReport : BasePage
     {
         //获取年度营收达成率数据
         var apiResult = await WtmBlazor.Api.CallAPI<WTM_BILLING_LIST_CIRCLE>($"/api/WTM_BILLING_LIST/GetCircleReport?name={SearchModel.YearId}");
-        Crew = apiResult.Data;
+        Crew = apiResult.Data ?? new();
 
         Year = Crew.Year;
 
@@ -168,7 +168,7 @@ public class CircleReport : BasePage
     {
         //获取年度月度开票数据
         var apiResult = await WtmBlazor.Api.CallAPI<List<WTM_BILLING_LIST_BAR>>($"/api/WTM_BILLING_LIST/GetBarReport?name={SearchModel.YearId}");
-        CrewBars = apiResult.Data;
+        CrewBars = apiResult.Data ?? new();
 
         return new ChartDataSource
         {
@@ -193,7 +193,7 @@ public class CircleReport : BasePage
     {
         //获取年度各产品开票数据
         var apiResult = await WtmBlazor.Api.CallAPI<List<WTM_BILLING_LIST_BAR_TYPE>>($"/api/WTM_BILLING_LIST/GetBarReportType?name={SearchModel.YearId}");
-        CrewBarTypes = apiResult.Data;
+        CrewBarTypes = apiResult.Data ?? new();
 
         return new ChartDataSource
         {

@@ -36,7 +36,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CUSTOM
 			AllWTM_AREAs = await WtmBlazor.Api.CallItemsApi("/api/WTM_CUSTOM/GetWTM_AREAs", HttpMethodEnum.GET, null, null, null,WtmBlazor.Localizer["Sys.PleaseSelect"],null);
 			AllWTM_CUSTOMs = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetWTM_CUSTOMs", HttpMethodEnum.GET, null, null, null,WtmBlazor.Localizer["Sys.PleaseSelect"],null);
 			var data = await WtmBlazor.Api.CallAPI<WTM_CUSTOMVM>("/api/WTM_CUSTOM/" + id);
-            Model = data.Data;
+            Model = data.Data ?? Model;
             list = Model.Entity.CustomPerson;
             await base.OnInitializedAsync();
         }       

@@ -44,7 +44,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CUSTOM
             AllWTM_AREAs = await WtmBlazor.Api.CallItemsApi("/api/WTM_CUSTOM/GetWTM_AREAs", placeholder: WtmBlazor.Localizer["Sys.All"]);
             AllWTM_CUSTOMs = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetWTM_CUSTOMs", placeholder: WtmBlazor.Localizer["Sys.All"]);
             var rv = await WtmBlazor.Api.CallAPI<wtmProject.ViewModel._Admin.WTM_CUSTOMVMs.WTM_CUSTOM_Temp>("/api/WTM_CUSTOM/GetCustomInfo?name=" + HttpUtility.UrlEncode(SearchModel.CustomAllName));
-            Model = rv.Data;
+            Model = rv.Data ?? new();
             CustomPersons = Model.CustomInfo?.CustomPerson;
             VisitRecords = Model.VisitRecord;
             BusinessInfos = Model.BusinessInfo;
@@ -60,7 +60,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CUSTOM
         private async Task DoSearch()
         {
             var rv = await WtmBlazor.Api.CallAPI<wtmProject.ViewModel._Admin.WTM_CUSTOMVMs.WTM_CUSTOM_Temp>("/api/WTM_CUSTOM/GetCustomInfo?name=" + HttpUtility.UrlEncode(SearchModel.CustomAllName));
-            Model = rv.Data;
+            Model = rv.Data ?? new();
             CustomPersons = Model.CustomInfo?.CustomPerson;
             VisitRecords = Model.VisitRecord;
             BusinessInfos = Model.BusinessInfo;

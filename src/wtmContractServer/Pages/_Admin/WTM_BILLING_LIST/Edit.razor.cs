@@ -66,7 +66,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BILLING_LIST
           
             
             var rv = await WtmBlazor.Api.CallAPI<WTM_BILLING_LISTVM>($"/api/WTM_BILLING_LIST/{id}");
-            Model = rv.Data;
+            Model = rv.Data ?? Model;
             await base.OnInitializedAsync();
         }
 
@@ -97,6 +97,10 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BILLING_LIST
         private async Task OnCascadeBindSelectClick(SelectedItem item)//合同改变后 自动填充信息
         {
             var rv = await WtmBlazor.Api.CallAPI<WTM_CONTRACTVM>($"/api/WTM_CONTRACT/{item.Value}");
+            if (rv.Data == null)
+            {
+                return;
+            }
             Model.Entity.CustomId = rv.Data.Entity.CustomId;
             Model.Entity.VisitObjectId = rv.Data.Entity.VisitObjectId;
             Model.Entity.AreaId = rv.Data.Entity.AreaId;

@@ -18,7 +18,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BILLING_LIST_YEAR
         protected override async Task OnInitializedAsync()
         {
             var vm = await WtmBlazor.Api.CallAPI<WTM_BILLING_LIST_YEARVM>($"/api/WTM_BILLING_LIST_YEAR/{id}");
-            Model = vm.Data;
+            Model = vm.Data ?? Model;
             await base.OnInitializedAsync();
         }
         private async Task Submit(EditContext context)

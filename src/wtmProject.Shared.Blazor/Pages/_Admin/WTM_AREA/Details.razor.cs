@@ -73,7 +73,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_AREA
         protected override async Task OnInitializedAsync()
         {
             var data = await WtmBlazor.Api.CallAPI<WTM_AREAVM>("/api/WTM_AREA/" + id);
-            Model = data.Data;
+            Model = data.Data ?? Model;
 
 
         }

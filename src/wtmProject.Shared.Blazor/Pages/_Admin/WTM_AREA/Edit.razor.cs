@@ -78,7 +78,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_AREA
         {
             var data = await WtmBlazor.Api.CallAPI<WTM_AREAVM>("/api/WTM_AREA/" + id);
 
-            Model = data.Data;
+            Model = data.Data ?? Model;
 
             
             await base.OnInitializedAsync();

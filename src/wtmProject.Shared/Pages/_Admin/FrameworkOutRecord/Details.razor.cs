@@ -98,7 +98,7 @@ namespace wtmProject.Shared.Pages._Admin.FrameworkOutRecord
             , (string)WtmBlazor.Localizer["Sys.All"]
             );
             var rv = await WtmBlazor.Api.CallAPI<FrameworkOutRecordVM>("/api/_FrameworkOutRecord/" + id);
-            Model = rv.Data;
+            Model = rv.Data ?? Model;
         }
 
         public void OnClose()

@@ -124,7 +124,7 @@ public class BarReport : BasePage
         //获取图对比的数据
         var url = $"/api/WTM_BILLING_LIST/GetBarReportCompareNew?startYear={SearchModel.StartYear}&endYear={SearchModel.EndYear}";
         var res = await WtmBlazor.Api.CallAPI<List<WTM_BILLING_LIST_BAR_COMPARE>>(url);
-        CrewBars = res.Data;
+        CrewBars = res.Data ?? new();
         var ds = new ChartDataSource();
 
         if (CrewBars.Count > 0)

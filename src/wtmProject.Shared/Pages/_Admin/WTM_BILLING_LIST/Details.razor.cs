@@ -120,8 +120,8 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BILLING_LIST
 
             var rv = await WtmBlazor.Api.CallAPI<WTM_BILLING_LISTVM>($"/api/WTM_BILLING_LIST/{id}");
 
-            Model = rv.Data;
-            this.Model.Entity.ContractCode = rv.Data.Entity.Contract?.ContractCode;
+            Model = rv.Data ?? Model;
+            this.Model.Entity.ContractCode = Model.Entity.Contract?.ContractCode;
         }
 
         #region 全选框选项声明。

@@ -30,7 +30,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
             VisitUsers = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetFrameworkUsers", HttpMethodEnum.GET, null, null, null, null);
             AllWTM_CUSTOM_PERSONs = await WtmBlazor.Api.CallItemsApi($"/api/WTM_VISIT_PLAN/GetWTM_CUSTOM_PERSONs_Temp?CustomId={Model.CustomId}", HttpMethodEnum.GET, null, null, null, WtmBlazor.Localizer["Sys.PleaseSelect"]);
             var vm = await WtmBlazor.Api.CallAPI<WTM_VISIT_PLAN_Temp>($"/api/WTM_VISIT_PLAN/GetCustomArea?CustomId={Model.CustomId}");
-            Model.AreaId = vm.Data.AreaId;
+            Model.AreaId = vm.Data?.AreaId;
             await base.OnInitializedAsync();
         }
 
@@ -38,7 +38,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
         {
             AllWTM_CUSTOM_PERSONs = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetWTM_CUSTOM_PERSONs_Temp?CustomId=" + item.Value, HttpMethodEnum.GET, null, null, null, WtmBlazor.Localizer["Sys.PleaseSelect"]);
             var vm = await WtmBlazor.Api.CallAPI<WTM_VISIT_PLAN_Temp>("/api/WTM_VISIT_PLAN/GetCustomArea?CustomId=" + item.Value);
-            Model.AreaId = vm.Data.AreaId;
+            Model.AreaId = vm.Data?.AreaId;
             StateHasChanged();
         }
     }

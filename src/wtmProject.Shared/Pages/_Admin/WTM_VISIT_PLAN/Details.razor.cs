@@ -39,7 +39,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
             AllFrameworkUsers = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetFrameworkUsers", HttpMethodEnum.GET, null, null, null, null,null);
             VisitUsers = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetFrameworkUsers", HttpMethodEnum.GET, null, null, null, null,null);
             var rv = await WtmBlazor.Api.CallAPI<WTM_VISIT_PLANVM>($"/api/WTM_VISIT_PLAN/{id}");
-            Model = rv.Data;
+            Model = rv.Data ?? Model;
             if (Model.Entity.VisitStartTime != null && Model.Entity.VisitEndTime != null)
             {
                 Model.VisitTimerange = $"{Model.Entity.VisitStartTime:yyyy-MM-dd}-{Model.Entity.VisitEndTime:yyyy-MM-dd}";

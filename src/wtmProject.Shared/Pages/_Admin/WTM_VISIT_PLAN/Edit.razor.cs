@@ -32,7 +32,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
             VisitUsers = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetFrameworkUsers", HttpMethodEnum.GET, null, null, null, null);
 
             var ret = await WtmBlazor.Api.CallAPI<WTM_VISIT_PLANVM>("/api/WTM_VISIT_PLAN/" + id);
-            Model = ret.Data;
+            Model = ret.Data ?? Model;
             AllWTM_CUSTOM_PERSONs = await WtmBlazor.Api.CallItemsApi($"/api/WTM_VISIT_PLAN/GetWTM_CUSTOM_PERSONs_Temp?CustomId={Model.Entity.CustomId}", HttpMethodEnum.GET, null, null, null, WtmBlazor.Localizer["Sys.PleaseSelect"]);
             this.BindTimeRangeValue = new DateTimeRangeValue();
             if (Model.Entity.VisitStartTime.HasValue)
@@ -59,10 +59,18 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
                 this.Model.Entity.VisitStartTime = val.Start;
                 text = val.Start.ToString("yyyy-MM-dd");
             }
+            else
+            {
+                this.Model.Entity.VisitStartTime = null;
+            }
             if (val.End != DateTime.MinValue)
             {
                 this.Model.Entity.VisitEndTime = val.End;
                 text = $"{text} - {val.End.ToString("yyyy-MM-dd")}";
+            }
+            else
+            {
+                this.Model.Entity.VisitEndTime = null;
             }
 
 
@@ -99,7 +107,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
             AllWTM_CUSTOM_PERSONs = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetWTM_CUSTOM_PERSONs_Temp?CustomId=" + item.Value);
             // 根据所选客户获取所属区域
             var Data = await WtmBlazor.Api.CallAPI<WTM_VISIT_PLAN_Temp>("/api/WTM_VISIT_PLAN/GetCustomArea?CustomId=" + item.Value);
-            this.Model.Entity.AreaId = Data.Data.AreaId;
+            this.Model.Entity.AreaId = Data.Data?.AreaId;
             StateHasChanged();
         }
 

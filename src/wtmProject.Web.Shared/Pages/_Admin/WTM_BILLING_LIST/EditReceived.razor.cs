@@ -148,9 +148,9 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BILLING_LIST
 
 
             var res = await WtmBlazor.Api.CallAPI<WTM_BILLING_LISTVM>("/api/WTM_BILLING_LIST/" + id);
-            Model = res.Data;
+            Model = res.Data ?? Model;
 
-            Model.Entity.ContractCode = res.Data.Entity.Contract?.ContractCode;
+            Model.Entity.ContractCode = Model.Entity.Contract?.ContractCode;
             await base.OnInitializedAsync();
         }
 

@@ -45,7 +45,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BUSINESS
             this.AllWTM_PROJECTs = await WtmBlazor.Api.CallItemsApi("/api/WTM_BUSINESS/GetWTM_PROJECTs", HttpMethodEnum.GET, null, null, null, (string)WtmBlazor.Localizer["Sys.All"]);
 
             this.AllFrameworkUsers = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetFrameworkUsers", HttpMethodEnum.GET, null, null, null, null);
-            this.Model = (await WtmBlazor.Api.CallAPI<WTM_BUSINESSVM>($"/api/WTM_BUSINESS/{id}")).Data!;
+            this.Model = (await WtmBlazor.Api.CallAPI<WTM_BUSINESSVM>($"/api/WTM_BUSINESS/{id}")).Data ?? Model;
 
         }
 

@@ -192,7 +192,13 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT_IMPORT_TEMP
         private async Task OnSyncClick(IEnumerable<wtmProject.ViewModel._Admin.WTM_CONTRACT_IMPORT_TEMPVMs.WTM_CONTRACT_IMPORT_TEMP_View> items)
         {
             var rv = await WtmBlazor.Api.CallAPI<wtmProject.ViewModel._Admin.WTM_CONTRACT_IMPORT_TEMPVMs.WTM_CONTRACT_IMPORT_TEMP_View>("/api/WTM_CONTRACT/SyncContract");
+            if (rv.Data == null)
+            {
+                await WtmBlazor.Toast.Error(WtmBlazor.Localizer["Sys.Error"], "同步失败");
+                return;
+            }
             await WtmBlazor.Toast.Success(WtmBlazor.Localizer["Sys.Info"], WtmBlazor.Localizer["Sys.OprationSuccess"]);
+            await dataTable.QueryAsync();
         }
         private async Task OnCreateClick(IEnumerable<wtmProject.ViewModel._Admin.WTM_CONTRACT_IMPORT_TEMPVMs.WTM_CONTRACT_IMPORT_TEMP_View> items)
         {

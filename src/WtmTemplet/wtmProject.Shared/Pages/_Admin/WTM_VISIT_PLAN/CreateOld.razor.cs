@@ -57,7 +57,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
         private async Task OnCascadeBindSelectClick(SelectedItem item)
         {
             AllWTM_CUSTOM_PERSONs = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetWTM_CUSTOM_PERSONs_Temp?CustomId=" + item.Value);
-            Model.Entity.AreaId = (await WtmBlazor.Api.CallAPI<WTM_VISIT_PLAN_Temp>("/api/WTM_VISIT_PLAN/GetCustomArea?CustomId=" + item.Value)).Data.AreaId;
+            Model.Entity.AreaId = (await WtmBlazor.Api.CallAPI<WTM_VISIT_PLAN_Temp>("/api/WTM_VISIT_PLAN/GetCustomArea?CustomId=" + item.Value)).Data?.AreaId;
             StateHasChanged();
         }
 

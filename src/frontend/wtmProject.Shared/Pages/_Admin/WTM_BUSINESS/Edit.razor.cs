@@ -90,12 +90,12 @@ public class Edit : BasePage
         AddBoundComponent<DateTimePicker<DateTime?>, DateTime?>(builder, 10, Model.Entity.PreSignDate, v => Model.Entity.PreSignDate = v, () => Model.Entity.PreSignDate, b =>
         {
             b.AddAttribute(1, "Format", "yyyy-MM");
-            b.AddAttribute(2, "ViewMode", DatePickerViewMode.Year);
+            b.AddAttribute(2, "ViewMode", DatePickerViewMode.Month);
         });
         AddBoundComponent<DateTimePicker<DateTime?>, DateTime?>(builder, 11, Model.Entity.ActSignDate, v => Model.Entity.ActSignDate = v, () => Model.Entity.ActSignDate, b =>
         {
             b.AddAttribute(1, "Format", "yyyy-MM");
-            b.AddAttribute(2, "ViewMode", DatePickerViewMode.Year);
+            b.AddAttribute(2, "ViewMode", DatePickerViewMode.Month);
         });
         AddBoundComponent<BootstrapInput<string>, string>(builder, 12, Model.Entity.DealMoney, v => Model.Entity.DealMoney = v, () => Model.Entity.DealMoney);
         AddBoundComponent<Textarea, string>(builder, 13, Model.Entity.ProcessStr, v => Model.Entity.ProcessStr = v, () => Model.Entity.ProcessStr, b =>
@@ -123,7 +123,7 @@ public class Edit : BasePage
         AllWTM_PROJECTs= await WtmBlazor.Api.CallItemsApi("/api/WTM_BUSINESS/GetWTM_PROJECTs", HttpMethodEnum.GET, null, null, null, WtmBlazor.Localizer["Sys.PleaseSelect"]);
         AllFrameworkUsers= await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetFrameworkUsers", HttpMethodEnum.GET);
         var result = await this.WtmBlazor.Api.CallAPI<WTM_BUSINESSVM>($"/api/WTM_BUSINESS/{this.id}");
-        this.Model = result.Data;
+        this.Model = result.Data ?? Model;
         await base.OnInitializedAsync();
     }
     
@@ -136,7 +136,7 @@ public class Edit : BasePage
         var result = await this.WtmBlazor.Api.CallAPI<WTM_VISIT_PLAN_Temp>($"/api/WTM_VISIT_PLAN/GetCustomArea?CustomId={item.Value}");
 
         //赋值，只适用于单选，多选根据项目需求自行赋值
-        Model.Entity.AreaId = result.Data.AreaId;
+        Model.Entity.AreaId = result.Data?.AreaId;
 
         StateHasChanged();
     }

@@ -19,7 +19,7 @@ namespace wtmProject.Shared.Pages._Admin.FrameworkCustom
         protected override async Task OnInitializedAsync()
         {
             var ret = await WtmBlazor.Api.CallAPI<FrameworkCustomVM>("/api/FrameworkCustom/" + id);
-            Model = ret.Data;
+            Model = ret.Data ?? Model;
         }
 
         public void OnClose()

@@ -36,7 +36,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
 			AllFrameworkUsers = await WtmBlazor.Api.CallItemsApi("/api/WTM_CONTRACT/GetFrameworkUsers", WalkingTec.Mvvm.Core.HttpMethodEnum.GET, null, null, null, (String)WtmBlazor.Localizer["Sys.All"]);
 			AllWTM_PROJECTs = await WtmBlazor.Api.CallItemsApi("/api/WTM_CONTRACT/GetWTM_PROJECTs", WalkingTec.Mvvm.Core.HttpMethodEnum.GET, null, null, null, (String)WtmBlazor.Localizer["Sys.All"]);
             var rv = await WtmBlazor.Api.CallAPI<WTM_CONTRACTVM>($"/api/WTM_CONTRACT/{id}");
-            Model = rv.Data;
+            Model = rv.Data ?? Model;
         }
         
         public void OnClose()

@@ -130,7 +130,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BUSINESS
         {
             this.AllWTM_CUSTOM_PERSONs = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetWTM_CUSTOM_PERSONs_Temp?CustomId=" + item.Value);
             var CustomArea = await WtmBlazor.Api.CallAPI<WTM_VISIT_PLAN_Temp>("/api/WTM_VISIT_PLAN/GetCustomArea?CustomId=" + item.Value);
-            this.Model.Entity.AreaId = CustomArea.Data.AreaId;
+            this.Model.Entity.AreaId = CustomArea.Data?.AreaId;
             this.StateHasChanged();
         }
 

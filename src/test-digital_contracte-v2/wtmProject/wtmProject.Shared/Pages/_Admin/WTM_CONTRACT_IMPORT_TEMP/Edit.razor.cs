@@ -27,7 +27,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT_IMPORT_TEMP
         protected override async Task OnInitializedAsync()
         {
             var rv = await WtmBlazor.Api.CallAPI<WTM_CONTRACT_IMPORT_TEMPVM>("/api/WTM_CONTRACT_IMPORT_TEMP/" + id);
-            Model = rv.Data;
+            Model = rv.Data ?? Model;
             await base.OnInitializedAsync();
         }
 

@@ -125,7 +125,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CUSTOM
             AllWTM_PROJECTs = await WtmBlazor.Api.CallItemsApi("/api/WTM_BUSINESS/GetWTM_PROJECTs",HttpMethodEnum.GET,null,null,null,WtmBlazor.Localizer["Sys.All"]);
             AllFrameworkUsers = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetFrameworkUsersTemp",HttpMethodEnum.GET,null,null,null,null);
             var data_Model = await WtmBlazor.Api.CallAPI<WTM_BUSINESSVM>("/api/WTM_BUSINESS/"+ id,null,null);
-            Model = data_Model.Data;
+            Model = data_Model.Data ?? Model;
         }
 
         public void OnClose()
