@@ -86,6 +86,7 @@ namespace wtmProject.Tests
         {
             Cut = Render<BootstrapBlazorRoot>(p => p.AddChildContent(b => { b.OpenComponent(0, page); b.AddAttribute(1, "id", Guid.NewGuid().ToString()); b.CloseComponent(); }));
             var opened = Cut.FindComponent<BasePage>();
+            // 取数完成后页面才再渲染；出错的页面不再渲染，表单随之消失
             Act(() => Assert.True(opened.RenderCount > 1));
             Cut.InvokeAsync(() => Assert.NotEmpty(Cut.FindAll("form"))).GetAwaiter().GetResult();
         }
