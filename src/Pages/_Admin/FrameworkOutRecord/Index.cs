@@ -259,8 +259,8 @@ namespace wtmProject.Shared.Pages._Admin.FrameworkOutRecord
 
         private async Task OnCreateClick(IEnumerable<FrameworkOutRecord_View> items)
         {
-            var SearchResult = await OpenDialog<FrameworkOutRecord.Create>(WtmBlazor.Localizer["Sys.Create"], null, Size.ExtraExtraLarge);
-            if (SearchResult == DialogResult.Yes)
+            var result = await OpenDialog<FrameworkOutRecord.Create>(WtmBlazor.Localizer["Sys.Create"], null, Size.ExtraExtraLarge);
+            if (result == DialogResult.Yes)
             {
                 await dataTable.QueryAsync();
             }
@@ -268,8 +268,8 @@ namespace wtmProject.Shared.Pages._Admin.FrameworkOutRecord
 
         private async Task OnEditClick(FrameworkOutRecord_View item)
         {
-            var SearchResult = await OpenDialog<FrameworkOutRecord.Edit>(WtmBlazor.Localizer["Sys.Edit"], x => x.id == item.ID.ToString(), Size.ExtraExtraLarge);
-            if (SearchResult == DialogResult.Yes)
+            var result = await OpenDialog<FrameworkOutRecord.Edit>(WtmBlazor.Localizer["Sys.Edit"], x => x.id == item.ID.ToString(), Size.ExtraExtraLarge);
+            if (result == DialogResult.Yes)
             {
                 await dataTable.QueryAsync();
             }
@@ -313,8 +313,8 @@ namespace wtmProject.Shared.Pages._Admin.FrameworkOutRecord
 
         private async Task OnImportClick(IEnumerable<FrameworkOutRecord_View> items)
         {
-            var SearchResult = await OpenDialog<FrameworkOutRecord.Import>(WtmBlazor.Localizer["Sys.Import"]);
-            if (SearchResult == DialogResult.Yes)
+            var result = await OpenDialog<FrameworkOutRecord.Import>(WtmBlazor.Localizer["Sys.Import"]);
+            if (result == DialogResult.Yes)
             {
                 await dataTable.QueryAsync();
             }
