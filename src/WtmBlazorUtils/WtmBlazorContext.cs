@@ -6,7 +6,6 @@ using BootstrapBlazor.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Localization;
-using Microsoft.Extensions.Options;
 using WalkingTec.Mvvm.Core;
 
 namespace WtmBlazorUtils
@@ -16,10 +15,10 @@ namespace WtmBlazorUtils
     {
         public IStringLocalizer Localizer => WtmLocalizer.Instance;
         public ApiClient Api { get; }
-        public WtmToastService Toast { get; }
+        public ToastService Toast { get; }
         private readonly DownloadService downloadService;
 
-        public WtmBlazorContext(ApiClient api, WtmToastService toast, DownloadService download)
+        public WtmBlazorContext(ApiClient api, ToastService toast, DownloadService download)
         {
             Api = api;
             Toast = toast;
@@ -41,14 +40,6 @@ namespace WtmBlazorUtils
             var name = res.Content.Headers.ContentDisposition?.FileNameStar ?? res.Content.Headers.ContentDisposition?.FileName?.Trim('"') ?? "download";
             await downloadService.DownloadFromByteArrayAsync(name, await res.Content.ReadAsByteArrayAsync());
         }
-    }
-
-    /// <summary>可以写 isAutoHide 的提示服务</summary>
-    public class WtmToastService : ToastService
-    {
-        public WtmToastService(IOptionsMonitor<BootstrapBlazorOptions> options) : base(options) { }
-
-        public Task Information(string title, string content, bool isAutoHide = true) => ToastServiceExtensions.Information(this, title, content, isAutoHide);
     }
 
     /// <summary>调用后端接口</summary>
@@ -87,19 +78,18 @@ namespace WtmBlazorUtils
         }
 
         public async Task<List<SelectedItem>> CallItemsApi(string url, HttpMethodEnum method = HttpMethodEnum.GET, object postdata = null, int? timeout = null, string proxy = null,
-            string placeholder = null, List<string> values = null, string dispalyGroup = null, string nullText = null, HttpMethodEnum? Method = null)
+            string placeholder = null, List<string> values = null)
         {
             var rv = new List<SelectedItem>();
-            var res = await Send(url, Method ?? method, postdata, timeout);
+            var res = await Send(url, method, postdata, timeout);
             if (res.IsSuccessStatusCode)
             {
                 var items = await res.Content.ReadFromJsonAsync<List<ComboSelectListItem>>(JsonOptions);
                 rv.AddRange(items.Select(x => new SelectedItem(x.Value, x.Text) { Active = values?.Contains(x.Value) == true }));
             }
-            var empty = placeholder ?? nullText ?? dispalyGroup;
-            if (!string.IsNullOrEmpty(empty))
+            if (!string.IsNullOrEmpty(placeholder))
             {
-                rv.Insert(0, new SelectedItem("", empty));
+                rv.Insert(0, new SelectedItem("", placeholder));
             }
             return rv;
         }
@@ -160,8 +150,6 @@ namespace WtmBlazorUtils
             // 页面是中文的，BootstrapBlazor 的文字和日期也用中文
             System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentUICulture = new("zh-CN");
             services.AddBootstrapBlazor(o => o.IgnoreLocalizerMissing = true);
-            services.AddScoped<WtmToastService>();
-            services.AddScoped<ToastService>(sp => sp.GetRequiredService<WtmToastService>());
             services.AddSingleton(new ApiClient(client));
             services.AddScoped<WtmBlazorContext>();
             services.AddCascadingValue(sp => Task.Run(() => sp.GetRequiredService<ApiClient>().CallAPI<LoginUserInfo>(ApiClient.LoginUrl)).GetAwaiter().GetResult().Data ?? new LoginUserInfo());

@@ -122,9 +122,9 @@ namespace wtmProject.Shared.Pages._Admin.FrameworkOutRecord
 
         protected override async Task OnInitializedAsync()
         {
-            AllFrameworkUsers = await WtmBlazor.Api.CallItemsApi("/api/_FrameworkOutRecord/GetFrameworkUsers", nullText: WtmBlazor.Localizer["Sys.PleaseSelect"]);
-            AllFrameworkCustoms = await WtmBlazor.Api.CallItemsApi("/api/_FrameworkOutRecord/GetFrameworkCustoms", nullText: WtmBlazor.Localizer["Sys.PleaseSelect"]);
-            AllFrameworkProjects = await WtmBlazor.Api.CallItemsApi("/api/_FrameworkOutRecord/GetFrameworkProjects", nullText: WtmBlazor.Localizer["Sys.PleaseSelect"]);
+            AllFrameworkUsers = await WtmBlazor.Api.CallItemsApi("/api/_FrameworkOutRecord/GetFrameworkUsers", placeholder: WtmBlazor.Localizer["Sys.PleaseSelect"]);
+            AllFrameworkCustoms = await WtmBlazor.Api.CallItemsApi("/api/_FrameworkOutRecord/GetFrameworkCustoms", placeholder: WtmBlazor.Localizer["Sys.PleaseSelect"]);
+            AllFrameworkProjects = await WtmBlazor.Api.CallItemsApi("/api/_FrameworkOutRecord/GetFrameworkProjects", placeholder: WtmBlazor.Localizer["Sys.PleaseSelect"]);
             await base.OnInitializedAsync();
         }
 

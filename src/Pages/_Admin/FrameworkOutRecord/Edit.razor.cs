@@ -124,9 +124,9 @@ namespace wtmProject.Shared.Pages._Admin.FrameworkOutRecord
 
         protected override async Task OnInitializedAsync()
         {
-            AllFrameworkUsers = await WtmBlazor.Api.CallItemsApi("/api/_FrameworkOutRecord/GetFrameworkUsers", Method: WalkingTec.Mvvm.Core.HttpMethodEnum.GET, placeholder: Localizer["Sys.PleaseSelect"]);
-            AllFrameworkCustoms = await WtmBlazor.Api.CallItemsApi("/api/_FrameworkOutRecord/GetFrameworkCustoms", Method: WalkingTec.Mvvm.Core.HttpMethodEnum.GET, placeholder: Localizer["Sys.PleaseSelect"]);
-            AllFrameworkProjects = await WtmBlazor.Api.CallItemsApi("/api/_FrameworkOutRecord/GetFrameworkProjects", Method: WalkingTec.Mvvm.Core.HttpMethodEnum.GET, placeholder: Localizer["Sys.PleaseSelect"]);
+            AllFrameworkUsers = await WtmBlazor.Api.CallItemsApi("/api/_FrameworkOutRecord/GetFrameworkUsers", method: WalkingTec.Mvvm.Core.HttpMethodEnum.GET, placeholder: Localizer["Sys.PleaseSelect"]);
+            AllFrameworkCustoms = await WtmBlazor.Api.CallItemsApi("/api/_FrameworkOutRecord/GetFrameworkCustoms", method: WalkingTec.Mvvm.Core.HttpMethodEnum.GET, placeholder: Localizer["Sys.PleaseSelect"]);
+            AllFrameworkProjects = await WtmBlazor.Api.CallItemsApi("/api/_FrameworkOutRecord/GetFrameworkProjects", method: WalkingTec.Mvvm.Core.HttpMethodEnum.GET, placeholder: Localizer["Sys.PleaseSelect"]);
 
             var data = await WtmBlazor.Api.CallAPI<FrameworkOutRecordVM>($"/api/_FrameworkOutRecord/{id}");
             this.Model = data.Data ?? Model;

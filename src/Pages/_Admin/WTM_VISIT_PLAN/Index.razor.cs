@@ -37,11 +37,11 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
 
         protected override async Task OnInitializedAsync()
         {
-            AllWTM_CUSTOMs = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetWTM_CUSTOMs",HttpMethodEnum.GET,dispalyGroup: WtmBlazor.Localizer["Sys.All"]);
+            AllWTM_CUSTOMs = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetWTM_CUSTOMs",HttpMethodEnum.GET,placeholder: WtmBlazor.Localizer["Sys.All"]);
             
-            AllWTM_AREAs = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetWTM_AREAs",HttpMethodEnum.GET,dispalyGroup: WtmBlazor.Localizer["Sys.All"]);
+            AllWTM_AREAs = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetWTM_AREAs",HttpMethodEnum.GET,placeholder: WtmBlazor.Localizer["Sys.All"]);
             
-            AllFrameworkUsers = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetFrameworkUsers",HttpMethodEnum.GET,dispalyGroup: WtmBlazor.Localizer["Sys.All"]);
+            AllFrameworkUsers = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetFrameworkUsers",HttpMethodEnum.GET,placeholder: WtmBlazor.Localizer["Sys.All"]);
             
             await base.OnInitializedAsync();
         }
@@ -86,7 +86,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
             }
             else
             {
-                await WtmBlazor.Toast.Information(WtmBlazor.Localizer["Sys.Info"], WtmBlazor.Localizer["Sys.SelectOneRowMin"], isAutoHide: true);
+                await WtmBlazor.Toast.Information(WtmBlazor.Localizer["Sys.Info"], WtmBlazor.Localizer["Sys.SelectOneRowMin"], autoHide: true);
             }
         }
         private async Task OnDeleteClick(WTM_VISIT_PLAN_View item)
