@@ -139,17 +139,17 @@ vform = (BootstrapBlazor.Components.ValidateForm)__value;
 
         private Task OnInput(ChangeEventArgs e)
         {
-            var num = 100; 
+            var percent = 100; 
     
-            decimal? num1 = Model.Entity.ContractAmount;
+            decimal? contractAmount = Model.Entity.ContractAmount;
     
-            decimal? num2 = Model.Entity.CostAmount;
+            decimal? costAmount = Model.Entity.CostAmount;
     
             if (decimal.TryParse(e.Value.ToString(), out var input))
     
             {
     
-              num1 = input;
+              contractAmount = input;
     
             }
     
@@ -157,17 +157,17 @@ vform = (BootstrapBlazor.Components.ValidateForm)__value;
     
             {
     
-              num1 = 0;
+              contractAmount = 0;
     
             };
     
-            if (num1 > 0 && num2 >= 0)
+            if (contractAmount > 0 && costAmount >= 0)
     
             {
     
-              string str = (((num1 - num2) / num1) * num)?.ToString("f2");
+              string margin = (((contractAmount - costAmount) / contractAmount) * percent)?.ToString("f2");
     
-              Model.Entity.GrossProfitMargin = $"{ str:f2}" + "%";
+              Model.Entity.GrossProfitMargin = $"{ margin:f2}" + "%";
     
             }
     
@@ -184,17 +184,17 @@ vform = (BootstrapBlazor.Components.ValidateForm)__value;
 
         private Task OnInput2(ChangeEventArgs e)
         {
-            var num = 100; 
+            var percent = 100; 
     
-            decimal? num1 = Model.Entity.ContractAmount;
+            decimal? contractAmount = Model.Entity.ContractAmount;
     
-            decimal? num2 = Model.Entity.CostAmount;
+            decimal? costAmount = Model.Entity.CostAmount;
     
             if (decimal.TryParse(e.Value.ToString(), out var input))
     
             {
     
-              num2 = input;
+              costAmount = input;
     
             }
     
@@ -202,17 +202,17 @@ vform = (BootstrapBlazor.Components.ValidateForm)__value;
     
             {
     
-              num2 = 0;
+              costAmount = 0;
     
             };
     
-            if (num1 > 0 && num2 >= 0)
+            if (contractAmount > 0 && costAmount >= 0)
     
             {
     
-              string str = (((num1 - num2) / num1) * num)?.ToString("f2");
+              string margin = (((contractAmount - costAmount) / contractAmount) * percent)?.ToString("f2");
     
-              Model.Entity.GrossProfitMargin = $"{ str:f2}" + "%";
+              Model.Entity.GrossProfitMargin = $"{ margin:f2}" + "%";
     
             }
     

@@ -370,7 +370,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BILLING_LIST
 
         #region Commands
 
-        static global::System.Nullable<decimal> GetSum(IEnumerable<WTM_BILLING_LIST_View> items)
+        static decimal? GetSum(IEnumerable<WTM_BILLING_LIST_View> items)
         {
             if (!items.Any())
             {
@@ -379,7 +379,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BILLING_LIST
 
             return items.Sum(i => i.BillingAmount);
         }
-        static global::System.Nullable<decimal> GetSum2(IEnumerable<WTM_BILLING_LIST_View> items)
+        static decimal? GetSum2(IEnumerable<WTM_BILLING_LIST_View> items)
         {
             decimal? result = null; // 初始为null，因为集合可能为空
 
@@ -392,8 +392,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BILLING_LIST
                 }
                 else
                 {
-                    decimal temp = 0;
-                    result = temp;
+                    result = 0;
                 }
             }
 
@@ -475,7 +474,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BILLING_LIST
             }
             else
             {
-                await BootstrapBlazor.Components.ToastServiceExtensions.Information(WtmBlazor.Toast, WtmBlazor.Localizer["Sys.Info"], WtmBlazor.Localizer["Sys.SelectOneRowMin"]);
+                await WtmBlazor.Toast.Information(WtmBlazor.Localizer["Sys.Info"], WtmBlazor.Localizer["Sys.SelectOneRowMin"]);
             }
         }
 
@@ -533,7 +532,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BILLING_LIST
                 vform.Model = Model;
                 await PostsForm(vform, $"/api/WTM_BILLING_LIST/add");
             }
-            await BootstrapBlazor.Components.ToastServiceExtensions.Success(WtmBlazor.Toast, WtmBlazor.Localizer["Sys.Info"], WtmBlazor.Localizer["Sys.OprationSuccess"]);
+            await WtmBlazor.Toast.Success(WtmBlazor.Localizer["Sys.Info"], WtmBlazor.Localizer["Sys.OprationSuccess"]);
         }
     }
 }

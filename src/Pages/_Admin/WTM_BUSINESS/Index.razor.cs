@@ -50,7 +50,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BUSINESS
             AllFrameworkUsers = await WtmBlazor.Api.CallItemsApi("/api/WTM_BUSINESS/GetFrameworkUsers", HttpMethodEnum.GET, null, null, null, WtmBlazor.Localizer["Sys.All"], null);
             AllWTM_AREAs = await WtmBlazor.Api.CallItemsApi("/api/WTM_BUSINESS/GetWTM_AREAs", HttpMethodEnum.GET, null, null, null, WtmBlazor.Localizer["Sys.All"], null);
             AllWTM_PROJECTs = await WtmBlazor.Api.CallItemsApi("/api/WTM_BUSINESS/GetWTM_PROJECTs", HttpMethodEnum.GET, null, null, null, WtmBlazor.Localizer["Sys.All"], null);
-            Items1 = GenerateItems();
+            StageItems = GenerateItems();
             jsRuntime.InvokeVoidAsync("setTabTitle", "商机线索");
 
 
@@ -58,7 +58,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_BUSINESS
         }
 
 
-				List<SelectedItem> Items1 = new List<SelectedItem>();
+				List<SelectedItem> StageItems = new List<SelectedItem>();
 			private List<SelectedItem> GenerateItems()
 			{
 				return new List<SelectedItem>
@@ -197,7 +197,7 @@ new SelectedItem("5", "项目关闭"),
         private void BuildSearchFields(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MultiSelect<string>>(0);
-            builder.AddAttribute(1, "Items", Items1);
+            builder.AddAttribute(1, "Items", StageItems);
             builder.AddAttribute(2, "PlaceHolder", (string)WtmBlazor.Localizer["Sys.PleaseSelect"]);
             builder.AddAttribute(3, "Value", SearchModel.SelectedItemsID);
             builder.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<string>(this, v => SearchModel.SelectedItemsID = v));

@@ -177,11 +177,11 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
         {
             AllWTM_CUSTOM_PERSONs = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetWTM_CUSTOM_PERSONs_Temp?CustomId=" + item.Value, HttpMethodEnum.GET, null, null, null, WtmBlazor.Localizer["Sys.PleaseSelect"]);
 
-            ApiResult<WTM_CUSTOMVM> wTM_CUSTOMVM = await WtmBlazor.Api.CallAPI<WTM_CUSTOMVM>("/api/WTM_CUSTOM/" + item.Value);
-            Model.Entity.CustomClass = wTM_CUSTOMVM.Data?.Entity.CustomClass;
+            ApiResult<WTM_CUSTOMVM> custom = await WtmBlazor.Api.CallAPI<WTM_CUSTOMVM>("/api/WTM_CUSTOM/" + item.Value);
+            Model.Entity.CustomClass = custom.Data?.Entity.CustomClass;
 
-            ApiResult<WTM_VISIT_PLAN_Temp> temp = await WtmBlazor.Api.CallAPI<WTM_VISIT_PLAN_Temp>("/api/WTM_VISIT_PLAN/GetCustomArea?CustomId=" + item.Value);
-            Model.Entity.AreaId = temp.Data?.AreaId;
+            ApiResult<WTM_VISIT_PLAN_Temp> area = await WtmBlazor.Api.CallAPI<WTM_VISIT_PLAN_Temp>("/api/WTM_VISIT_PLAN/GetCustomArea?CustomId=" + item.Value);
+            Model.Entity.AreaId = area.Data?.AreaId;
 
             StateHasChanged();
         }
@@ -208,7 +208,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
                 ContractAmount = 0;
             }
 
-            Guid? ProjectIdG = Model!.Entity!.ProjectId;
+            Guid? ProjectIdG = Model.Entity.ProjectId;
             // 工程质量服务 =》ProjectId   5afe8478-7e51-40cf-79ca-08dc4e38a86d
             if (ProjectIdG == Guid.Parse("5afe8478-7e51-40cf-79ca-08dc4e38a86d"))
             {
@@ -277,7 +277,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
                 CostAmount = 0;
             }
 
-            Guid? ProjectIdG = Model!.Entity!.ProjectId;
+            Guid? ProjectIdG = Model.Entity.ProjectId;
             // 工程质量服务 =》ProjectId   5afe8478-7e51-40cf-79ca-08dc4e38a86d
             if (ProjectIdG == Guid.Parse("5afe8478-7e51-40cf-79ca-08dc4e38a86d"))
             {
@@ -350,7 +350,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
                 DsfCostAmount = 0;
             }
 
-            Guid? ProjectIdG = Model!.Entity!.ProjectId;
+            Guid? ProjectIdG = Model.Entity.ProjectId;
             // 工程质量服务 =》ProjectId   5afe8478-7e51-40cf-79ca-08dc4e38a86d
             if (ProjectIdG == Guid.Parse("5afe8478-7e51-40cf-79ca-08dc4e38a86d"))
             {

@@ -76,7 +76,7 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CONTRACT
 				var Result = items.Sum(i => i.ContractAmount.HasValue ? i.ContractAmount.Value : decimal.Zero);
 				if (Result != 0)
 				{
-					number = decimal.Round(Result / (decimal)1.06, 2);
+					number = decimal.Round(Result / 1.06m, 2);
 				}
 				else
 				{

@@ -100,8 +100,8 @@ namespace wtmProject.Shared.Pages._Admin.WTM_CUSTOM
 
         protected override async System.Threading.Tasks.Task OnInitializedAsync()
         {
-            AllWTM_AREAs = await WtmBlazor.Api.CallItemsApi("/api/WTM_CUSTOM/GetWTM_AREAs",new(), null, null, null, WtmBlazor.Localizer["Sys.All"]);
-            AllWTM_CUSTOMs = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetWTM_CUSTOMs", new(), null, null, null, WtmBlazor.Localizer["Sys.All"]);
+            AllWTM_AREAs = await WtmBlazor.Api.CallItemsApi("/api/WTM_CUSTOM/GetWTM_AREAs", WalkingTec.Mvvm.Core.HttpMethodEnum.GET, null, null, null, WtmBlazor.Localizer["Sys.All"]);
+            AllWTM_CUSTOMs = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetWTM_CUSTOMs", WalkingTec.Mvvm.Core.HttpMethodEnum.GET, null, null, null, WtmBlazor.Localizer["Sys.All"]);
             var rv = await WtmBlazor.Api.CallAPI<wtmProject.ViewModel._Admin.WTM_CUSTOMVMs.WTM_CUSTOMVM>("/api/WTM_CUSTOM/" + id);
             Model  = rv.Data ?? Model;
             list   = Model.Entity.CustomPerson;

@@ -246,9 +246,9 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
                 {
                     if (!string.IsNullOrEmpty(id))
                     {
-                        var _AllFrameworkUser = AllFrameworkUsers.FirstOrDefault(t => t.Value == id);
-                        if (_AllFrameworkUser != null)
-                            names.Add(_AllFrameworkUser.Text);
+                        var user = AllFrameworkUsers.FirstOrDefault(t => t.Value == id);
+                        if (user != null)
+                            names.Add(user.Text);
                         else
                             throw new Exception($"系统未找到人员：{id},请先到用户列表新增");
                     }
@@ -259,18 +259,18 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
             }
             if (item.CustomId != null)
             {
-                var _AllWTM_CUSTOM = AllWTM_CUSTOMs.FirstOrDefault(t => t.Value == item.CustomId.ToString());
-                if (_AllWTM_CUSTOM != null)
-                    item.CustomAllName_view = _AllWTM_CUSTOM.Text;
+                var custom = AllWTM_CUSTOMs.FirstOrDefault(t => t.Value == item.CustomId.ToString());
+                if (custom != null)
+                    item.CustomAllName_view = custom.Text;
 
                 var res = await this.WtmBlazor.Api.CallAPI<WTM_VISIT_PLAN_Temp>($"/api/WTM_VISIT_PLAN/GetCustomArea?CustomId={item.CustomId}");
                 item.AreaId = res.Data?.AreaId;
             }
             if (item.VisitObjectId != null)
             {
-                var _AllWTM_CUSTOM_PERSON = AllWTM_CUSTOM_PERSONs.FirstOrDefault(t => t.Value == item.VisitObjectId.ToString());
-                if (_AllWTM_CUSTOM_PERSON != null)
-                    item.PersonName_view = _AllWTM_CUSTOM_PERSON.Text;
+                var person = AllWTM_CUSTOM_PERSONs.FirstOrDefault(t => t.Value == item.VisitObjectId.ToString());
+                if (person != null)
+                    item.PersonName_view = person.Text;
             }
 
 

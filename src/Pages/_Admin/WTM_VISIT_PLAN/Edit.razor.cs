@@ -106,8 +106,8 @@ namespace wtmProject.Shared.Pages._Admin.WTM_VISIT_PLAN
         {
             AllWTM_CUSTOM_PERSONs = await WtmBlazor.Api.CallItemsApi("/api/WTM_VISIT_PLAN/GetWTM_CUSTOM_PERSONs_Temp?CustomId=" + item.Value);
             // 根据所选客户获取所属区域
-            var Data = await WtmBlazor.Api.CallAPI<WTM_VISIT_PLAN_Temp>("/api/WTM_VISIT_PLAN/GetCustomArea?CustomId=" + item.Value);
-            this.Model.Entity.AreaId = Data.Data?.AreaId;
+            var area = await WtmBlazor.Api.CallAPI<WTM_VISIT_PLAN_Temp>("/api/WTM_VISIT_PLAN/GetCustomArea?CustomId=" + item.Value);
+            this.Model.Entity.AreaId = area.Data?.AreaId;
             StateHasChanged();
         }
 
